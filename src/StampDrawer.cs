@@ -109,6 +109,7 @@ public class StampDrawer : MonoBehaviour, IDrawer {
 
     public void CancelCurrentDrawingAction() {
         Destroy(currentStamp);
+        stampWasteBasket.ShowWasteBasket(false);
     } 
 
     public void DrawFromObject(StampSaveObject stamp) {
