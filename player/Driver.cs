@@ -312,6 +312,10 @@ namespace Player
                     case "pinch": Pinch(f(1), f(2), f(3), f(4), w.Length > 5 ? int.Parse(w[5]) : 10); break;
                     case "back": Back(); break;
                     case "focus": Focus(w[1] == "on"); break;
+                    // a touch on the ad banner, or on every interstitial shown from now on (off: they are closed)
+                    case "click": if (w[1] == "banner") Host.ClickBanner(); else Host.ClickInterstitials = w[2] == "on"; break;
+                    // the phone's screen changes size (e.g. its system bar shows or hides)
+                    case "screen": Screen.width = int.Parse(w[1]); Screen.height = int.Parse(w[2]); break;
                     case "call":
                         w = Words(line, 4);
                         object result = Press(w[1], w[2], w.Length > 3 ? w[3] : null);

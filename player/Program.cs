@@ -11,7 +11,7 @@ namespace Player
     public static class Program
     {
         const string Usage = "options: --width N --height N --dpi N --lang LANGUAGE --data DIR --resources DIR --offline " +
-            "--apps PACKAGE,... --deny (storage permission) --memory MB --web HOST=ADDRESS:PORT";
+            "--apps PACKAGE,... --deny (storage permission) --memory MB --web HOST=ADDRESS:PORT --price PRODUCT=TEXT";
 
         public static int Main(string[] args)
         {
@@ -34,6 +34,7 @@ namespace Player
                         case "--deny": Host.PermissionDenied = true; break;
                         case "--memory": SystemInfo.systemMemorySize = int.Parse(value); i++; break;
                         case "--web": Host.WebHosts[value.Split('=')[0]] = value.Split('=')[1]; i++; break;
+                        case "--price": Host.Prices[value.Split('=')[0]] = value.Split('=')[1]; i++; break;
                         default: throw new ArgumentException(args[i]);
                     }
                 }

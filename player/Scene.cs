@@ -102,7 +102,8 @@ namespace Player
             }
             GameObject coins = Img("CoinsCounter", index.transform, Hex("ffd54f"), 120, 60);
             GameObject coinsText = Txt("CreditCount", coins.transform, "0");
-            coins.SetActive(false);
+            // shown as in the scene, until the store finds all pages open; the simple theme has no store
+            coins.SetActive(!simple);
 
             GameObject canvas = Ui("CanvasPage", gui, w, h);
             GameObject functionBar = Img("FunctionBar", canvas.transform, Hex("fafafa"), w, 120);
@@ -176,7 +177,7 @@ namespace Player
                     continue;
                 }
                 bool promo = type == PopupType.Review || type == PopupType.NoAdsPromo || type == PopupType.SpecificApp || type == PopupType.FacebookShareApp
-                    || type == PopupType.EbookPromo;
+                    || type == PopupType.EbookPromo || type == PopupType.OtherApps;
                 PopupScreen screen = (PopupScreen)popups.AddComponent(promo ? typeof(PromoPopupScreen) : typeof(PopupScreen));
                 screen.Type = type;
                 screen.TriggerName = "show" + type;

@@ -128,8 +128,12 @@ public class DrawerMain : MonoBehaviour
                 busyWithDrawing = false;
             }
         }
+    }
 
-        if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
+    // the stamp a touch started on (DragTarget) is that touch's only, also after a two-finger gesture
+    void LateUpdate()
+    {
+        if (Input.touchCount > 0 && (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled))
         {
             DragTarget = null;
         }
@@ -280,6 +284,8 @@ public class DrawerMain : MonoBehaviour
         stampDrawer.ClearObjects();
 
         loadedDrawingGameObject.SetActive(false);
+        // a cleared canvas, as every new page, starts unzoomed
+        ZoomContainer.Instance.ResetZoom();
         undoStack.Clear();
         resetSortingOrders();
         BoolCanvasClear = true;

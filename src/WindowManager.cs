@@ -49,6 +49,7 @@ public class WindowManager : MonoBehaviour
     {
         // One frame, so the index, the store and the popups have run their Start.
         yield return 1;
+        InitColoringpageIndex.instance.LoadSavedThumbsAfter();
         SwitchToPage("index");
     }
 
@@ -94,7 +95,6 @@ public class WindowManager : MonoBehaviour
             {
                 ColoringPageStore.Instance.InitColoringPageStore();
             }
-            InitColoringpageIndex.instance.LoadSavedThumbsAfter();
             SetIndexPromoButtons();
             Tracking.instance.logScreen("Index");
         }

@@ -41,13 +41,20 @@ public static class Game
                 .Where(t => t.Namespace != "UnityEngine" && t.Namespace != "UnityEngine.UI" && t.Namespace != "Vectrosity"));
             statics = types.Where(t => !t.ContainsGenericParameters)
                 .SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly))
-                .Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
+                .Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => Copy(f.GetValue(null)));
         }
         foreach (KeyValuePair<FieldInfo, object> s in statics)
         {
-            s.Key.SetValue(null, s.Value);
+            s.Key.SetValue(null, Copy(s.Value));
         }
         SettingsIni.iniSettings = new IniSettings();
+    }
+
+    // A static list, dictionary or array is given back as a copy of its first value, so what one scene added is gone.
+    static object Copy(object value)
+    {
+        return value is Array a ? a.Clone() : value is System.Collections.ICollection && value.GetType().IsGenericType
+            ? Activator.CreateInstance(value.GetType(), value) : value;
     }
 
     // Flips one of SettingsTheme's private theme switches (tests only); Start resets them.
@@ -103,9 +110,9 @@ public static class Game
         Start(Host.ResourcesFolder, DataFolder, phone);
     }
 
-    // A resources folder whose coloring pages all hold two closed black boxes side by side on a transparent page
+    // A resources folder whose coloring pages all hold two closed boxes (black, or the shade given) side by side on a transparent page
     // (size x size): the left box spans [size/8, 3size/8], the right one [5size/8, 7size/8], both in y [size/4, 3size/4].
-    public static string PageWithBoxes(int size = 256)
+    public static string PageWithBoxes(int size = 256, byte shade = 0)
     {
         string folder = Directory.CreateTempSubdirectory("coloring-res-").FullName;
         foreach (string file in Directory.GetFiles(Path.Combine(Root, "Resources"), "*", SearchOption.AllDirectories))
@@ -126,7 +133,7 @@ public static class Game
                     line |= (inX && (Math.Abs(y - size / 4) < 3 || Math.Abs(y - 3 * size / 4) < 3))
                         || (inY && (Math.Abs(x - left) < 3 || Math.Abs(x - left - size / 4) < 3));
                 }
-                pixels[y * size + x] = line ? new Color32(0, 0, 0, 255) : new Color32(255, 255, 255, 0);
+                pixels[y * size + x] = line ? new Color32(shade, shade, shade, 255) : new Color32(255, 255, 255, 0);
             }
         }
         Texture2D page = new Texture2D(size, size, TextureFormat.RGBA32, false);

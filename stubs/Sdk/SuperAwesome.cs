@@ -1,5 +1,6 @@
 // Stands in for the SuperAwesome Unity plugin (banner, interstitial and video ads): loading always
-// succeeds (adLoaded); play raises adShown, then adClosed for the full-screen ads; each is printed.
+// succeeds (adLoaded); play raises adShown, then adClosed for the full-screen ads; each is printed. The
+// banner's load answers at once, so its size and place, set after load, are printed as they are set.
 using System;
 using System.Collections.Generic;
 
@@ -11,7 +12,6 @@ namespace SuperAwesome
     {
         private Action<int, SAEvent> callback;
         private int placementId;
-        private string size = "320x50";
 
         public static SABannerAd createInstance()
         {
@@ -21,9 +21,9 @@ namespace SuperAwesome
         public void setCallback(Action<int, SAEvent> value) { callback = value; }
         public void enableTestMode() { }
         public void disableParentalGate() { }
-        public void setSize_728_90() { size = "728x90"; }
-        public void setSize_320_50() { size = "320x50"; }
-        public void setPositionBottom() { }
+        public void setSize_728_90() { UnityEngine.Host.SdkPrint("SuperAwesome: banner " + placementId + " size 728x90"); }
+        public void setSize_320_50() { UnityEngine.Host.SdkPrint("SuperAwesome: banner " + placementId + " size 320x50"); }
+        public void setPositionBottom() { UnityEngine.Host.SdkPrint("SuperAwesome: banner " + placementId + " at bottom"); }
 
         public void load(int placementId)
         {
@@ -34,7 +34,7 @@ namespace SuperAwesome
 
         public void play()
         {
-            UnityEngine.Host.SdkPrint("SuperAwesome: banner " + placementId + " shown, " + size + " at bottom");
+            UnityEngine.Host.SdkPrint("SuperAwesome: banner " + placementId + " shown");
             raise(SAEvent.adShown);
         }
 

@@ -26,7 +26,16 @@ namespace UnityEngine
         public static string persistentDataPath => Host.DataFolder;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
+        // The phone's browser: a page on a host named in Host.WebHosts is fetched from there.
+        public static void OpenURL(string url)
+        {
+            Console.WriteLine("OpenURL: " + url);
+            if (Uri.TryCreate(url, UriKind.Absolute, out Uri uri) && Host.WebHosts.ContainsKey(uri.Host))
+            {
+                WWW page = new WWW(url);
+                Console.WriteLine("OpenURL: " + (page.error ?? page.bytes.Length + " bytes"));
+            }
+        }
         public static void Quit() { Console.WriteLine("Application.Quit"); Host.QuitRequested = true; }
     }
 

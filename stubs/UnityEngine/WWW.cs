@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.WWW: a real HTTP GET run in the background. Host.WebHosts sends a named host to a
+// Stands in for UnityEngine.WWW: a real HTTP GET, answered before the next frame. Host.WebHosts sends a named host to a
 // local address (plain http, same path and query); other hosts than loopback are not reached.
 using System;
 using System.Net.Http;
@@ -30,7 +30,7 @@ namespace UnityEngine
                 done = true;
                 return;
             }
-            Task.Run(() => Fetch(target));
+            Fetch(target).Wait();
         }
 
         async Task Fetch(string target)

@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Threading;
 
 namespace WebServices
 {
@@ -32,13 +33,34 @@ namespace WebServices
 				Console.Error.WriteLine("usage: WebServices --port N [--settings DIR] [--data DIR]");
 				return 2;
 			}
+			Start(port, settingsFolder, dataFolder);
+			Console.WriteLine("WebServices on http://127.0.0.1:" + port + "/ settings " + settingsFolder + ", data " + dataFolder);
+			Thread.Sleep(Timeout.Infinite);
+			return 0;
+		}
+
+		// Listens on 127.0.0.1:port and answers on a background thread until the listener returned is closed.
+		public static HttpListener Start(int port, string settings, string data)
+		{
+			settingsFolder = settings;
+			dataFolder = data;
 			Directory.CreateDirectory(dataFolder);
 			HttpListener listener = new HttpListener();
 			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			listener.Start();
-			Console.WriteLine("WebServices on http://127.0.0.1:" + port + "/ settings " + settingsFolder + ", data " + dataFolder);
-			while (true) {
-				HttpListenerContext context = listener.GetContext();
+			new Thread(() => Serve(listener)) { IsBackground = true }.Start();
+			return listener;
+		}
+
+		private static void Serve(HttpListener listener)
+		{
+			while (listener.IsListening) {
+				HttpListenerContext context;
+				try {
+					context = listener.GetContext();
+				} catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException) {
+					return;  // closed
+				}
 				int status;
 				try {
 					status = Handle(context.Request, context.Response);
