@@ -115,14 +115,15 @@ public class SaveLoad : Singleton<SaveLoad>
         zoomContainer.localPosition = zoomPosition;
         DrawerMain.instance.BoolSaveNecessary = false;
 
-        // one thumbnail for this drawing, first in the gallery
+        // one thumbnail for this drawing, first in the gallery; the old one is hidden as the gallery's delete does
+        // (not destroyed: Coloring still resets its click when the drawing was opened from it)
         InitColoringpageIndex index = InitColoringpageIndex.instance;
         if (index.SavedDrawingsLoaded)
         {
             GameObject oldThumbnail;
             if (index.SavedDrawingThumbnails.TryGetValue(naam, out oldThumbnail))
             {
-                Destroy(oldThumbnail);
+                oldThumbnail.SetActive(false);
             }
             index.AdSavedThumb(naam, naam + "_clean.png");
             index.SetAsFirstInSavedScrollrect(naam);
