@@ -13,7 +13,7 @@ using Xunit;
 
 public static class Game
 {
-    public static readonly string Root = FindRoot();
+    public static readonly string Root = Path.GetFullPath(typeof(Game).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "Root").Value);
     static readonly StringWriter output = new StringWriter(), errors = new StringWriter();
     static Dictionary<FieldInfo, object> statics;
     static readonly FieldInfo[] themeSwitches = typeof(SettingsTheme).GetFields(BindingFlags.NonPublic | BindingFlags.Static);
@@ -21,16 +21,6 @@ public static class Game
     public static string DataFolder { get; private set; }
     public static string Log { get { return output.ToString(); } }
     public static string Errors { get { return errors.ToString(); } }
-
-    static string FindRoot()
-    {
-        string dir = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(dir, "ColoringBook.slnx")))
-        {
-            dir = Path.GetDirectoryName(dir);
-        }
-        return dir;
-    }
 
     // The scripts' statics (and the SDK stand-ins') back to their values in a fresh process; theme switches too.
     static void ResetStatics()
