@@ -74,8 +74,7 @@ namespace Player
                     Vector2 a = fingers[2 * i], b = fingers[2 * i + 1];
                     Vector2 p = frame == 0 ? a : frame > steps ? b : a + (b - a) * ((float)frame / steps);
                     TouchPhase phase = frame == 0 ? TouchPhase.Began : frame > steps ? TouchPhase.Ended : TouchPhase.Moved;
-                    touches[i] = new Touch { fingerId = i, position = p, deltaPosition = frame == 0 ? Vector2.zero : p - previous[i],
-                        deltaTime = Host.FrameTime, tapCount = 1, phase = phase };
+                    touches[i] = new Touch { fingerId = i, position = p, deltaPosition = frame == 0 ? Vector2.zero : p - previous[i], phase = phase };
                     previous[i] = p;
                 }
                 Host.SetTouches(touches);

@@ -244,7 +244,6 @@ namespace Player
             // the world: camera, canvas (zoom container, page, loaded drawing), drawers, waste basket
             GameObject camera = Go("Main Camera", null, typeof(Camera), typeof(CameraControl));
             camera.tag = "MainCamera";
-            camera.GetComponent<Camera>().orthographic = true;
             GameObject white = Go("WhiteBackground", null, typeof(SpriteRenderer));
             white.GetComponent<SpriteRenderer>().sprite = Flat("white", Color.white, 1, 1);
             GameObject zoom = Go("ZoomContainer", null, typeof(ZoomContainer));

@@ -45,10 +45,11 @@ public class ZoomContainer : Singleton<ZoomContainer>
 
         Touch touch0 = Input.GetTouch(0);
         Touch touch1 = Input.GetTouch(1);
-        Vector3 position0 = Camera.main.ScreenToWorldPoint(touch0.position);
-        Vector3 position1 = Camera.main.ScreenToWorldPoint(touch1.position);
-        Vector3 prevPosition0 = Camera.main.ScreenToWorldPoint(touch0.position - touch0.deltaPosition);
-        Vector3 prevPosition1 = Camera.main.ScreenToWorldPoint(touch1.position - touch1.deltaPosition);
+        Camera camera = Camera.main;
+        Vector3 position0 = camera.ScreenToWorldPoint(touch0.position);
+        Vector3 position1 = camera.ScreenToWorldPoint(touch1.position);
+        Vector3 prevPosition0 = camera.ScreenToWorldPoint(touch0.position - touch0.deltaPosition);
+        Vector3 prevPosition1 = camera.ScreenToWorldPoint(touch1.position - touch1.deltaPosition);
 
         Vector2 prevDistance = prevPosition0 - prevPosition1;
         Vector2 distance = position0 - position1;

@@ -20,11 +20,8 @@ namespace UnityEngine
         {
             { "com.unity3d.player.UnityPlayer.currentActivity", () => new AndroidJavaObject("android.app.Activity") },
             { Intent + ".ACTION_SEND", () => "android.intent.action.SEND" },
-            { Intent + ".ACTION_CHOOSER", () => "android.intent.action.CHOOSER" },
             { Intent + ".EXTRA_TEXT", () => "android.intent.extra.TEXT" },
             { Intent + ".EXTRA_STREAM", () => "android.intent.extra.STREAM" },
-            { Intent + ".EXTRA_INTENT", () => "android.intent.extra.INTENT" },
-            { Intent + ".EXTRA_TITLE", () => "android.intent.extra.TITLE" },
         };
 
         private static readonly Dictionary<string, JavaMethod> methods = new Dictionary<string, JavaMethod>
@@ -34,14 +31,13 @@ namespace UnityEngine
             { "android.app.Activity.getPackageManager", (o, a) => new AndroidJavaObject("android.content.pm.PackageManager") },
             { "android.app.Activity.startActivity", (o, a) => { Host.SdkPrint("Android: startActivity " + a[0]); return null; } },
             { "java.io.File.getCanonicalPath", (o, a) => o.fields["path"] },
-            { "java.io.File.getAbsolutePath", (o, a) => o.fields["path"] },
             { "android.content.pm.PackageManager.getLaunchIntentForPackage", (o, a) => Host.InstalledApps.Contains((string)a[0])
-                ? new AndroidJavaObject(Intent, "android.intent.action.MAIN").set("pkg", a[0]) : null },
+                ? new AndroidJavaObject(Intent).set("act", "android.intent.action.MAIN").set("pkg", a[0]) : null },
             { Intent + ".setAction", (o, a) => o.set("act", a[0]) },
             { Intent + ".setType", (o, a) => o.set("typ", a[0]) },
             { Intent + ".setPackage", (o, a) => o.set("pkg", a[0]) },
             { Intent + ".putExtra", (o, a) => o.set((string)a[0], a[1]) },
-            { Intent + ".createChooser", (o, a) => new AndroidJavaObject(Intent, "android.intent.action.CHOOSER")
+            { Intent + ".createChooser", (o, a) => new AndroidJavaObject(Intent).set("act", "android.intent.action.CHOOSER")
                 .set("android.intent.extra.INTENT", a[0]).set("android.intent.extra.TITLE", a[1]) },
             { "android.net.Uri.parse", (o, a) => new AndroidJavaObject("android.net.Uri").set("uri", a[0]) },
             { "com.monkeys.permissionmanager.PermissionManager.grantPermission", (o, a) => grantPermission(a[1]) },
@@ -50,17 +46,9 @@ namespace UnityEngine
         private readonly string className;
         private readonly Dictionary<string, object> fields = new Dictionary<string, object>();
 
-        public AndroidJavaObject(string className, params object[] args)
+        public AndroidJavaObject(string className)
         {
             this.className = className;
-            if (className == Intent && args != null && args.Length > 0)
-            {
-                set("act", args[0]);
-                if (args.Length > 1)
-                {
-                    set("dat", args[1]);
-                }
-            }
         }
 
         public void Call(string methodName, params object[] args)

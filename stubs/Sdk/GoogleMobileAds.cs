@@ -48,7 +48,6 @@ namespace GoogleMobileAds.Api
     public abstract class AdView
     {
         public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
@@ -87,7 +86,6 @@ namespace GoogleMobileAds.Api
             }
         }
 
-        internal void RaiseOpening() { Raise(OnAdOpening); }
         internal void RaiseClosed() { Raise(OnAdClosed); }
         internal void RaiseLeaving() { Raise(OnAdLeavingApplication); }
     }
@@ -150,11 +148,6 @@ namespace GoogleMobileAds.Api
 
         protected override string Kind { get { return "interstitial"; } }
 
-        public bool IsLoaded()
-        {
-            return loaded;
-        }
-
         public void Show()
         {
             if (!loaded)
@@ -164,7 +157,6 @@ namespace GoogleMobileAds.Api
             }
             loaded = false;
             Print("shown");
-            RaiseOpening();
             if (UnityEngine.Host.ClickInterstitials)
             {
                 Print("clicked");

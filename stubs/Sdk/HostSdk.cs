@@ -36,7 +36,6 @@ namespace UnityEngine
                 return;
             }
             SdkPrint("AdMob: banner clicked");
-            banner.RaiseOpening();
             banner.RaiseLeaving();
         }
 
@@ -56,27 +55,16 @@ namespace UnityEngine
 
         internal static void SdkPrint(string line)
         {
-            SdkReset.Hook();
             SdkLog.Add(line);
             Debug.Log(line);
         }
-    }
 
-    // Subscribes once, on the first SDK line, so that Host.Reset also forgets what the SDKs did.
-    static class SdkReset
-    {
-        static SdkReset()
+        // Host.Reset also forgets what the SDKs did.
+        static partial void ResetSdks()
         {
-            Host.Resetting += () =>
-            {
-                Host.Notifications.Clear();
-                Host.SdkLog.Clear();
-                GoogleMobileAds.Api.BannerView.onScreen = null;
-            };
-        }
-
-        internal static void Hook()
-        {
+            Notifications.Clear();
+            SdkLog.Clear();
+            GoogleMobileAds.Api.BannerView.onScreen = null;
         }
     }
 }

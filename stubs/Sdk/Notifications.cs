@@ -11,10 +11,6 @@ namespace Area730.Notifications
         public string Title;
         public string Body;
         public TimeSpan Delay;
-        public string LargeIcon;
-        public string SmallIcon;
-        public string Color;
-        public bool AutoCancel;
 
         internal Notification Copy()
         {
@@ -40,10 +36,11 @@ namespace Area730.Notifications
 
         public NotificationBuilder setId(int id) { notification.Id = id; return this; }
         public NotificationBuilder setDelay(TimeSpan delay) { notification.Delay = delay; return this; }
-        public NotificationBuilder setLargeIcon(string name) { notification.LargeIcon = name; return this; }
-        public NotificationBuilder setSmallIcon(string name) { notification.SmallIcon = name; return this; }
-        public NotificationBuilder setColor(string color) { notification.Color = color; return this; }
-        public NotificationBuilder setAutoCancel(bool autoCancel) { notification.AutoCancel = autoCancel; return this; }
+        // how the phone would show it: not kept
+        public NotificationBuilder setLargeIcon(string name) { return this; }
+        public NotificationBuilder setSmallIcon(string name) { return this; }
+        public NotificationBuilder setColor(string color) { return this; }
+        public NotificationBuilder setAutoCancel(bool autoCancel) { return this; }
 
         public Notification build()
         {

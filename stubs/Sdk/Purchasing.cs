@@ -1,6 +1,6 @@
 // Stands in for Unity IAP (UnityEngine.Purchasing): a store that answers unpaid. Initialize reports the
-// builder's products with the prices of Host.Prices; a purchase goes through, with a receipt, only for
-// the products that test code put in Host.PaidProducts (Host.SetPaid).
+// builder's products with the prices of Host.Prices; a purchase goes through, and the product has a receipt,
+// only for the products that test code put in Host.PaidProducts (Host.SetPaid).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -31,13 +31,11 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id { get; private set; }
-        public string storeSpecificId { get; private set; }
-        public ProductType type { get; private set; }
+        internal ProductType type { get; private set; }
 
-        public ProductDefinition(string id, ProductType type)
+        internal ProductDefinition(string id, ProductType type)
         {
             this.id = id;
-            storeSpecificId = id;
             this.type = type;
         }
     }
@@ -51,9 +49,8 @@ namespace UnityEngine.Purchasing
     {
         public ProductDefinition definition { get; private set; }
         public ProductMetadata metadata { get; private set; }
-        public bool availableToPurchase { get; internal set; }
-        public bool hasReceipt { get { return receipt != null; } }
-        public string receipt { get; internal set; }
+        internal bool availableToPurchase { get; private set; }
+        public bool hasReceipt { get; internal set; }
 
         internal Product(ProductDefinition definition, bool availableToPurchase)
         {
@@ -61,11 +58,6 @@ namespace UnityEngine.Purchasing
             this.availableToPurchase = availableToPurchase;
             string price;
             metadata = new ProductMetadata { localizedPriceString = Host.Prices.TryGetValue(definition.id, out price) ? price : string.Empty };
-        }
-
-        internal void SetOwned()
-        {
-            receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + definition.id + "\",\"Payload\":\"\"}";
         }
     }
 
@@ -78,7 +70,7 @@ namespace UnityEngine.Purchasing
             this.products = products;
         }
 
-        public Product[] all { get { return products; } }
+        internal Product[] all { get { return products; } }
 
         public Product WithID(string id)
         {
@@ -124,7 +116,6 @@ namespace UnityEngine.Purchasing
     public interface IStoreController
     {
         ProductCollection products { get; }
-        void InitiatePurchase(Product product);
         void InitiatePurchase(string productId);
     }
 
@@ -158,7 +149,7 @@ namespace UnityEngine.Purchasing
             {
                 if (product.definition.type != ProductType.Consumable && Host.PaidProducts.Contains(product.definition.id))
                 {
-                    product.SetOwned();
+                    product.hasReceipt = true;
                 }
             }
         }
@@ -168,7 +159,7 @@ namespace UnityEngine.Purchasing
             InitiatePurchase(products.WithID(productId) ?? new Product(new ProductDefinition(productId, ProductType.Consumable), false));
         }
 
-        public void InitiatePurchase(Product product)
+        private void InitiatePurchase(Product product)
         {
             string id = product.definition.id;
             if (!product.availableToPurchase)
@@ -183,7 +174,7 @@ namespace UnityEngine.Purchasing
             }
             else
             {
-                product.SetOwned();
+                product.hasReceipt = true;
                 Host.SdkPrint("Store: purchase of " + id + " paid");
                 Host.SdkCallback(() => listener.ProcessPurchase(new PurchaseEventArgs(product)));
             }

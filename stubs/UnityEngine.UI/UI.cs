@@ -20,7 +20,6 @@ namespace UnityEngine.UI
 
     public class ScrollRect : MonoBehaviour
     {
-        public RectTransform content { get; set; }
         public float horizontalNormalizedPosition { get; set; }
         public float verticalNormalizedPosition { get; set; }
         public Vector2 velocity { get; set; }
@@ -41,7 +40,5 @@ namespace UnityEngine.UI
     {
         public float minWidth { get; set; } = -1;
         public float minHeight { get; set; } = -1;
-        public float preferredWidth { get; set; } = -1;
-        public float preferredHeight { get; set; } = -1;
     }
 }

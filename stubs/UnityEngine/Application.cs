@@ -54,17 +54,13 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float time => (float)Host.clock;
         public static float realtimeSinceStartup => (float)Host.clock;
-        public static float deltaTime => Host.FrameTime;
     }
 
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message ?? "Null"); }
-        public static void LogWarning(object message) { Console.WriteLine(message ?? "Null"); }
         public static void LogError(object message) { Console.Error.WriteLine(message ?? "Null"); }
-        public static void LogException(Exception exception) { Console.Error.WriteLine(exception); }
     }
 
     // Kept in PlayerPrefs.json in Host.DataFolder, written on each change.
@@ -89,7 +85,7 @@ namespace UnityEngine
             }
         }
 
-        public static void Save()
+        static void Save()
         {
             string path = FilePath;
             if (path == null)

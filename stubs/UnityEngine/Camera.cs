@@ -8,25 +8,20 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic { get; set; } = true;
-        public float orthographicSize { get; set; } = 5f;
-        public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
-        public RenderTexture targetTexture { get; set; }
-        public int cullingMask { get; set; } = -1;
+        // Unity's default camera background
+        private static readonly Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
 
-        public int pixelWidth
+        public float orthographicSize { get; set; } = 5f;
+        public RenderTexture targetTexture { get; set; }
+
+        private int pixelWidth
         {
             get { return targetTexture != null ? targetTexture.width : Screen.width; }
         }
 
-        public int pixelHeight
+        private int pixelHeight
         {
             get { return targetTexture != null ? targetTexture.height : Screen.height; }
-        }
-
-        public float aspect
-        {
-            get { return pixelWidth / (float)pixelHeight; }
         }
 
         public static Camera main
@@ -49,13 +44,6 @@ namespace UnityEngine
             float unitsPerPixel = 2f * orthographicSize / pixelHeight;
             Vector3 p = transform.position;
             return new Vector3(p.x + (position.x - pixelWidth / 2f) * unitsPerPixel, p.y + (position.y - pixelHeight / 2f) * unitsPerPixel, p.z + position.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            float pixelsPerUnit = pixelHeight / (2f * orthographicSize);
-            Vector3 p = transform.position;
-            return new Vector3((position.x - p.x) * pixelsPerUnit + pixelWidth / 2f, (position.y - p.y) * pixelsPerUnit + pixelHeight / 2f, position.z - p.z);
         }
 
         public void Render()
@@ -97,7 +85,7 @@ namespace UnityEngine
                 SpriteRenderer sr = r as SpriteRenderer;
                 MeshRenderer mr = r as MeshRenderer;
                 bool drawable = (sr != null && sr.sprite != null) || (mr != null && mr.linePoints != null);
-                if (!drawable || !r.enabled || (cullingMask & (1 << r.gameObject.layer)) == 0)
+                if (!drawable || !r.enabled)
                 {
                     continue;
                 }

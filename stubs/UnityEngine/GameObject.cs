@@ -71,7 +71,6 @@ namespace UnityEngine
                 child.parentTransform = rt;
             if (old.parentTransform != null)
                 old.parentTransform.children[old.parentTransform.children.IndexOf(old)] = rt;
-            rt.localRotation = old.localRotation;
             rt.localScale = old.localScale;
             rt.localPosition = old.localPosition;
             components[0] = rt;
@@ -89,31 +88,23 @@ namespace UnityEngine
             return null;
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            List<T> found = FindComponents<T>(true, includeInactive);
-            return found.Count > 0 ? found[0] : default;
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => FindComponents<T>(true, includeInactive).ToArray();
-
-        List<T> FindComponents<T>(bool children, bool includeInactive)
+        // of active objects only, as Unity's default
+        public T[] GetComponentsInChildren<T>()
         {
             var found = new List<T>();
-            Collect(this, found, children, includeInactive);
-            return found;
+            Collect(this, found);
+            return found.ToArray();
         }
 
-        static void Collect<T>(GameObject go, List<T> found, bool children, bool includeInactive)
+        static void Collect<T>(GameObject go, List<T> found)
         {
-            if (!includeInactive && children && !go.activeInHierarchy)
+            if (!go.activeInHierarchy)
                 return;
             foreach (Component c in go.components)
                 if (c is T t)
                     found.Add(t);
-            if (children)
-                foreach (Transform child in go.transform.children)
-                    Collect(child.gameObject, found, true, includeInactive);
+            foreach (Transform child in go.transform.children)
+                Collect(child.gameObject, found);
         }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
@@ -134,8 +125,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
         public static GameObject Find(string name)
         {
@@ -158,7 +147,5 @@ namespace UnityEngine
         {
             return Host.objects.FindAll(go => go.tag == tag && go.activeInHierarchy).ToArray();
         }
-
-        public static GameObject FindWithTag(string tag) => Host.objects.Find(go => go.tag == tag && go.activeInHierarchy);
     }
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
         public static readonly Dictionary<string, string> WebHosts = new Dictionary<string, string>();
         public static readonly HashSet<string> InstalledApps = new HashSet<string>();
         public static bool PermissionDenied;
-        public static event Action Resetting;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Object> pendingDestroy = new List<Object>();
@@ -38,15 +37,18 @@ namespace UnityEngine
             coroutines.Clear();
             clock = 0;
             frameCount = 0;
-            Input.Clear(true);
+            Input.Clear();
             QuitRequested = false;
             DataFolder = dataFolder;
             ResourcesFolder = resourcesFolder;
             if (dataFolder != null)
                 Directory.CreateDirectory(dataFolder);
             PlayerPrefs.Load();
-            Resetting?.Invoke();
+            ResetSdks();
         }
+
+        // The SDK stand-ins' records (HostSdk.cs).
+        static partial void ResetSdks();
 
         // Between BeginLoad and EndLoad no life cycle call is made; EndLoad awakes the active objects in creation order.
         public static void BeginLoad() { loading = true; }
@@ -83,7 +85,7 @@ namespace UnityEngine
                 foreach (Object o in list)
                     Object.DestroyImmediate(o);
             }
-            Input.Clear(false);
+            Input.Clear();
             clock += FrameTime;
         }
 
@@ -253,8 +255,6 @@ namespace UnityEngine
             object w = co.waitingFor;
             if (w is WaitForSeconds)
                 return clock + 1e-6 >= co.waitUntil;
-            if (w is WWW www)
-                return www.isDone;
             if (w is Coroutine inner)
                 return inner.done;
             return true;

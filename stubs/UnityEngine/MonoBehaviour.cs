@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Component, Behaviour, MonoBehaviour (coroutines, Invoke) and the yield instructions.
+// Stands in for UnityEngine.Component, Behaviour, MonoBehaviour (coroutines) and the yield instructions.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,12 +12,7 @@ namespace UnityEngine
         public GameObject gameObject { get => gameObjectValue; internal set => gameObjectValue = value; }
         public Transform transform => gameObjectValue.transform;
         public override string name { get => gameObjectValue.name; set => gameObjectValue.name = value; }
-        public string tag { get => gameObjectValue.tag; set => gameObjectValue.tag = value; }
         public T GetComponent<T>() => gameObjectValue.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObjectValue.GetComponent(type);
-        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObjectValue.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObjectValue.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObjectValue.SendMessage(methodName, value, options); }
     }
 
     public class Behaviour : Component
@@ -56,22 +51,6 @@ namespace UnityEngine
             Host.Step(co);
             return co;
         }
-
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in Host.coroutines)
-                if (co.owner == this && co.routine == routine)
-                    co.done = true;
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine co in Host.coroutines)
-                if (co.owner == this)
-                    co.done = true;
-        }
     }
 
     public class YieldInstruction { }
@@ -85,7 +64,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator routine;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal object waitingFor;
@@ -95,7 +73,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            this.routine = routine;
             stack.Push(routine);
         }
     }

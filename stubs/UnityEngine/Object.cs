@@ -19,7 +19,6 @@ namespace UnityEngine
             return aNull || bNull ? aNull && bNull : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !(o is null) && !o.destroyed;
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name + " (" + GetType().FullName + ")";
@@ -75,43 +74,22 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 
-        public static Object Instantiate(Object original) => Clone(original, null, true);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, parent, instantiateInWorldSpace);
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-
-        // Copies the GameObject (or the one holding the component) with its children and components; references to
-        // objects inside the original are pointed at their copies. Awake and OnEnable follow on an active copy.
-        static Object Clone(Object original, Transform parent, bool worldSpace)
+        // Copies the GameObject with its children and components, as a root object where the original is; references
+        // to objects inside the original are pointed at their copies. Awake and OnEnable follow on an active copy.
+        public static GameObject Instantiate(GameObject original)
         {
             if (original == null)
                 throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                Object copy = (Object)original.MemberwiseClone();
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-            GameObject root = CloneTree(source, map);
+            GameObject root = CloneTree(original, map);
             foreach (var pair in map)
                 if (pair.Key is Component)
                     CopyFields(pair.Key, pair.Value, map);
-            root.name = source.name + "(Clone)";
-            Transform t = root.transform, s = source.transform;
-            if (worldSpace || parent == null)
-            {
-                t.localRotation = s.rotation;
-                t.localScale = s.lossyScale;
-                t.localPosition = s.position;
-            }
-            if (parent != null)
-                t.SetParent(parent, worldSpace);
-            else
-                Host.Refresh(root);
-            return map[original];
+            root.name = original.name + "(Clone)";
+            root.transform.localScale = original.transform.lossyScale;
+            root.transform.localPosition = original.transform.position;
+            Host.Refresh(root);
+            return root;
         }
 
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)

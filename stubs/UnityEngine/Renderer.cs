@@ -9,11 +9,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
-
-        public virtual Bounds bounds
-        {
-            get { return new Bounds(transform.position, Vector3.zero); }
-        }
     }
 
     public class SpriteRenderer : Renderer
@@ -21,13 +16,13 @@ namespace UnityEngine
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
 
-        public override Bounds bounds
+        public Bounds bounds
         {
             get
             {
                 if (sprite == null)
                 {
-                    return base.bounds;
+                    return new Bounds(transform.position, Vector3.zero);
                 }
                 Bounds local = sprite.bounds;
                 Vector3 scale = transform.lossyScale;
@@ -47,18 +42,10 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public virtual Bounds bounds
-        {
-            get
-            {
-                SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
-                return spriteRenderer != null ? spriteRenderer.bounds : new Bounds(transform.position, Vector3.zero);
-            }
-        }
-
         public bool OverlapPoint(Vector2 point)
         {
-            Bounds b = bounds;
+            SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
+            Bounds b = spriteRenderer != null ? spriteRenderer.bounds : new Bounds(transform.position, Vector3.zero);
             return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y;
         }
     }
@@ -69,32 +56,17 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        private Dictionary<string, bool> parameters;
-
-        private Dictionary<string, bool> Parameters
-        {
-            get { return parameters ?? (parameters = new Dictionary<string, bool>()); }
-        }
+        private Dictionary<string, bool> parameters = new Dictionary<string, bool>();
 
         public void SetBool(string name, bool value)
         {
-            Parameters[name] = value;
+            parameters[name] = value;
         }
 
         public bool GetBool(string name)
         {
             bool value;
-            return Parameters.TryGetValue(name, out value) && value;
-        }
-
-        public void SetTrigger(string name)
-        {
-            Parameters[name] = true;
-        }
-
-        public void ResetTrigger(string name)
-        {
-            Parameters[name] = false;
+            return parameters.TryGetValue(name, out value) && value;
         }
     }
 }

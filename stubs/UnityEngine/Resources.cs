@@ -14,16 +14,6 @@ namespace UnityEngine
 
         public static Object Load(string path)
         {
-            return Load(path, typeof(Object));
-        }
-
-        public static T Load<T>(string path) where T : Object
-        {
-            return Load(path, typeof(T)) as T;
-        }
-
-        public static Object Load(string path, Type systemTypeInstance)
-        {
             string[] parts = path.Split(new[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0)
             {
@@ -38,7 +28,7 @@ namespace UnityEngine
             {
                 if (string.Equals(Path.GetFileNameWithoutExtension(file), parts[parts.Length - 1], StringComparison.OrdinalIgnoreCase))
                 {
-                    Object asset = LoadFile(file, systemTypeInstance);
+                    Object asset = LoadFile(file, typeof(Object));
                     if (asset != null)
                     {
                         return asset;
@@ -58,7 +48,7 @@ namespace UnityEngine
             return (T[])LoadAll(path, typeof(T));
         }
 
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        private static Object[] LoadAll(string path, Type systemTypeInstance)
         {
             string[] parts = path.Split(new[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries);
             string folder = FindFolder(parts, parts.Length);
@@ -81,11 +71,6 @@ namespace UnityEngine
 
         public static void UnloadUnusedAssets()
         {
-        }
-
-        public static T GetBuiltinResource<T>(string path) where T : Object
-        {
-            return GetBuiltinResource(typeof(T), path) as T;
         }
 
         public static Object GetBuiltinResource(Type type, string path)

@@ -36,7 +36,7 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public TextureFormat format { get; private set; }
+        private TextureFormat format;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
         {
@@ -50,12 +50,6 @@ namespace UnityEngine
         {
             format = textureFormat;
             Allocate(width, height);
-        }
-
-        public bool Resize(int width, int height)
-        {
-            Allocate(width, height);
-            return true;
         }
 
         public bool LoadImage(byte[] data)
@@ -91,11 +85,6 @@ namespace UnityEngine
         public byte[] EncodeToJPG()
         {
             return Encode(true, 75);
-        }
-
-        public byte[] EncodeToJPG(int quality)
-        {
-            return Encode(true, quality);
         }
 
         private byte[] Encode(bool jpg, int quality)
@@ -143,51 +132,17 @@ namespace UnityEngine
             Array.Copy(colors, pixels, pixels.Length);
         }
 
-        public Color[] GetPixels()
-        {
-            return GetPixels(0, 0, width, height);
-        }
-
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            Color[] colors = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++)
-            {
-                for (int i = 0; i < blockWidth; i++)
-                {
-                    colors[j * blockWidth + i] = pixels[(y + j) * width + x + i];
-                }
-            }
-            return colors;
-        }
-
         public void SetPixels(Color[] colors)
         {
-            SetPixels(0, 0, width, height, colors);
-        }
-
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            for (int j = 0; j < blockHeight; j++)
+            for (int i = 0; i < pixels.Length; i++)
             {
-                for (int i = 0; i < blockWidth; i++)
-                {
-                    pixels[(y + j) * width + x + i] = colors[j * blockWidth + i];
-                }
+                pixels[i] = colors[i];
             }
         }
 
         public Color GetPixel(int x, int y)
         {
             return pixels[Wrap(y, height) * width + Wrap(x, width)];
-        }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x >= 0 && y >= 0 && x < width && y < height)
-            {
-                pixels[y * width + x] = color;
-            }
         }
 
         private int Wrap(int v, int size)
@@ -199,12 +154,12 @@ namespace UnityEngine
             return v < 0 ? 0 : v >= size ? size - 1 : v;
         }
 
-        public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false)
+        public void Apply()
         {
         }
 
         // Copies a rectangle of RenderTexture.active, or of the screen (the main camera's view) when none is active.
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
+        public void ReadPixels(Rect source, int destX, int destY)
         {
             Texture from = RenderTexture.active != null ? (Texture)RenderTexture.active : Host.RenderScreen();
             int sx = (int)source.x, sy = (int)source.y;
@@ -221,35 +176,9 @@ namespace UnityEngine
     {
         public static RenderTexture active { get; set; }
 
-        public int depth { get; set; }
-
         public RenderTexture(int width, int height, int depth)
         {
-            this.depth = depth;
             Allocate(width, height);
-        }
-
-        public bool Create()
-        {
-            return true;
-        }
-
-        public bool IsCreated()
-        {
-            return true;
-        }
-
-        public void Release()
-        {
-        }
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0)
-        {
-            return new RenderTexture(width, height, depthBuffer);
-        }
-
-        public static void ReleaseTemporary(RenderTexture temp)
-        {
         }
     }
 
@@ -285,11 +214,6 @@ namespace UnityEngine
     {
         public byte[] bytes { get; private set; }
 
-        public string text
-        {
-            get { return System.Text.Encoding.UTF8.GetString(bytes); }
-        }
-
         internal TextAsset(byte[] bytes)
         {
             this.bytes = bytes;
@@ -298,11 +222,7 @@ namespace UnityEngine
 
     public class Font : Object
     {
-        public Font()
-        {
-        }
-
-        public Font(string name)
+        internal Font(string name)
         {
             this.name = name;
         }

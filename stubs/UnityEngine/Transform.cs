@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Transform (parent chain, siblings) and RectTransform (anchors, size, offsets).
+// Stands in for UnityEngine.Transform (parent chain, siblings) and RectTransform (size, offsets).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,13 +9,9 @@ namespace UnityEngine
     {
         [NonSerialized] internal Transform parentTransform;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
-        internal Vector3 localPositionValue;
-        internal Quaternion localRotationValue = Quaternion.identity;
-        internal Vector3 localScaleValue = Vector3.one;
 
-        public virtual Vector3 localPosition { get => localPositionValue; set => localPositionValue = value; }
-        public Quaternion localRotation { get => localRotationValue; set => localRotationValue = value; }
-        public Vector3 localScale { get => localScaleValue; set => localScaleValue = value; }
+        public Vector3 localPosition { get; set; }
+        public Vector3 localScale { get; set; } = Vector3.one;
 
         public Vector3 position
         {
@@ -23,54 +19,42 @@ namespace UnityEngine
             set => localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value);
         }
 
-        public Quaternion rotation
-        {
-            get => parentTransform == null ? localRotationValue : parentTransform.rotation * localRotationValue;
-            set => localRotationValue = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
-        }
+        public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
 
-        public Vector3 lossyScale => parentTransform == null ? localScaleValue : Vector3.Scale(parentTransform.lossyScale, localScaleValue);
-
-        public Vector3 TransformPoint(Vector3 p)
+        Vector3 TransformPoint(Vector3 p)
         {
-            p = localPosition + localRotationValue * Vector3.Scale(localScaleValue, p);
+            p = localPosition + Vector3.Scale(localScale, p);
             return parentTransform == null ? p : parentTransform.TransformPoint(p);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 p)
+        Vector3 InverseTransformPoint(Vector3 p)
         {
             if (parentTransform != null)
                 p = parentTransform.InverseTransformPoint(p);
-            return Divide(Quaternion.Inverse(localRotationValue) * (p - localPosition), localScaleValue);
+            return Divide(p - localPosition, localScale);
         }
 
         static Vector3 Divide(Vector3 a, Vector3 b) => new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
 
-        public Transform parent { get => parentTransform; set => SetParent(value, true); }
-
-        public Transform root => parentTransform == null ? this : parentTransform.root;
-
-        public void SetParent(Transform parent) { SetParent(parent, true); }
-
-        public void SetParent(Transform parent, bool worldPositionStays)
+        // Setting the parent keeps the world position and scale.
+        public Transform parent
         {
-            if (parent is null && parentTransform is null || ReferenceEquals(parent, parentTransform))
-                return;
-            for (Transform t = parent; t != null; t = t.parentTransform)
-                if (t == this)
-                    return;
-            Vector3 p = position, s = lossyScale;
-            Quaternion r = rotation;
-            parentTransform?.children.Remove(this);
-            parentTransform = parent;
-            parent?.children.Add(this);
-            if (worldPositionStays)
+            get => parentTransform;
+            set
             {
-                rotation = r;
-                localScaleValue = parent == null ? s : Divide(s, parent.lossyScale);
+                if (ReferenceEquals(value, parentTransform))
+                    return;
+                for (Transform t = value; t != null; t = t.parentTransform)
+                    if (t == this)
+                        return;
+                Vector3 p = position, s = lossyScale;
+                parentTransform?.children.Remove(this);
+                parentTransform = value;
+                value?.children.Add(this);
+                localScale = value == null ? s : Divide(s, value.lossyScale);
                 position = p;
+                Host.Refresh(gameObject);
             }
-            Host.Refresh(gameObject);
         }
 
         public int childCount => children.Count;
@@ -88,81 +72,46 @@ namespace UnityEngine
             return t;
         }
 
-        List<Transform> Siblings => parentTransform?.children;
-        public int GetSiblingIndex() => Siblings?.IndexOf(this) ?? 0;
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+        public int GetSiblingIndex() => parentTransform?.children.IndexOf(this) ?? 0;
 
-        public void SetSiblingIndex(int index)
+        public void SetAsFirstSibling()
         {
-            List<Transform> siblings = Siblings;
-            if (siblings == null)
+            if (parentTransform == null)
                 return;
-            siblings.Remove(this);
-            siblings.Insert(Math.Max(0, Math.Min(index, siblings.Count)), this);
+            parentTransform.children.Remove(this);
+            parentTransform.children.Insert(0, this);
         }
 
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }
 
+    // Anchors and pivot stay at the parent's and its own centre (nothing here moves them), so the anchored position is
+    // the local position and the rect is sizeDelta around it.
     public sealed class RectTransform : Transform
     {
-        Vector2 anchoredPositionValue;
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
 
-        // The point of the parent's rect the anchored position counts from.
-        Vector2 AnchorReference
-        {
-            get
-            {
-                if (!(parentTransform is RectTransform p))
-                    return Vector2.zero;
-                Rect r = p.rect;
-                Vector2 a = new Vector2(anchorMin.x + (anchorMax.x - anchorMin.x) * pivot.x, anchorMin.y + (anchorMax.y - anchorMin.y) * pivot.y);
-                return r.position + Vector2.Scale(r.size, a);
-            }
-        }
-
-        public override Vector3 localPosition
-        {
-            get { Vector2 p = AnchorReference + anchoredPositionValue; return new Vector3(p.x, p.y, localPositionValue.z); }
-            set { anchoredPositionValue = (Vector2)value - AnchorReference; localPositionValue.z = value.z; }
-        }
-
-        public Vector2 anchoredPosition { get => anchoredPositionValue; set => anchoredPositionValue = value; }
-
-        public Rect rect
-        {
-            get
-            {
-                Vector2 parentSize = parentTransform is RectTransform p ? p.rect.size : Vector2.zero;
-                Vector2 size = sizeDelta + Vector2.Scale(parentSize, anchorMax - anchorMin);
-                return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
-            }
-        }
+        public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
 
         public Vector2 offsetMin
         {
-            get => anchoredPositionValue - Vector2.Scale(sizeDelta, pivot);
+            get => (Vector2)localPosition - sizeDelta / 2;
             set
             {
                 Vector2 d = value - offsetMin;
                 sizeDelta -= d;
-                anchoredPositionValue += Vector2.Scale(d, Vector2.one - pivot);
+                localPosition += (Vector3)(d / 2);
             }
         }
 
         public Vector2 offsetMax
         {
-            get => anchoredPositionValue + Vector2.Scale(sizeDelta, Vector2.one - pivot);
+            get => (Vector2)localPosition + sizeDelta / 2;
             set
             {
                 Vector2 d = value - offsetMax;
                 sizeDelta += d;
-                anchoredPositionValue += Vector2.Scale(d, pivot);
+                localPosition += (Vector3)(d / 2);
             }
         }
     }

@@ -7,15 +7,12 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(30) };
-        volatile bool done;
-        byte[] data = new byte[0];
 
         public WWW(string url)
         {
-            this.url = url;
             string target = null;
             if (Uri.TryCreate(url, UriKind.Absolute, out Uri uri))
             {
@@ -27,7 +24,6 @@ namespace UnityEngine
             if (target == null)
             {
                 error = "Cannot resolve destination host";
-                done = true;
                 return;
             }
             Fetch(target).Wait();
@@ -39,7 +35,7 @@ namespace UnityEngine
             {
                 using (HttpResponseMessage response = await client.GetAsync(target))
                 {
-                    data = await response.Content.ReadAsByteArrayAsync();
+                    bytes = await response.Content.ReadAsByteArrayAsync();
                     if (!response.IsSuccessStatusCode)
                         error = (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
@@ -48,14 +44,10 @@ namespace UnityEngine
             {
                 error = e.Message;
             }
-            done = true;
         }
 
-        public string url { get; }
-        public bool isDone => done;
         public string error { get; private set; }
-        public byte[] bytes => done ? data : new byte[0];
-        public string text => done ? Encoding.UTF8.GetString(data) : "";
-        public void Dispose() { }
+        public byte[] bytes { get; private set; } = new byte[0];
+        public string text => Encoding.UTF8.GetString(bytes);
     }
 }

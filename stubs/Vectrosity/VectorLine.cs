@@ -1,6 +1,6 @@
 // Stands in for the Vectrosity line library. A VectorLine owns a GameObject named after it with a MeshRenderer;
 // Draw3D hands that renderer the points up to drawEnd, the per-segment colours and the width (screen pixels at
-// the time of drawing, as Vectrosity's), and Camera.Render strokes them. Textures and end caps are kept, not drawn.
+// the time of drawing, as Vectrosity's), and Camera.Render strokes them. The texture and end cap name are kept, not drawn.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,18 +14,15 @@ namespace Vectrosity
 
     public class VectorLine
     {
-        private static readonly Dictionary<string, Texture2D[]> endCaps = new Dictionary<string, Texture2D[]>();
-
         private GameObject lineObject;
         private Color32 lineColor = Color.white;
         private Color32[] segmentColors;
 
-        public string name { get; private set; }
-        public List<Vector3> points3 { get; private set; }
+        private readonly string name;
+        private readonly List<Vector3> points3;
+
         public Texture texture { get; set; }
         public float lineWidth { get; set; }
-        public LineType lineType { get; private set; }
-        public Joins joins { get; set; }
         public bool smoothColor { get; set; }
         public float textureScale { get; set; }
         public string endCap { get; set; }
@@ -61,8 +58,6 @@ namespace Vectrosity
             points3 = points;
             this.texture = texture;
             lineWidth = width;
-            this.lineType = lineType;
-            this.joins = joins;
             drawEnd = points.Count - 1;
             lineObject = new GameObject(name);
             lineObject.AddComponent<MeshRenderer>();
@@ -70,7 +65,6 @@ namespace Vectrosity
 
         public static void SetEndCap(string name, EndCap capType, params Texture2D[] textures)
         {
-            endCaps[name] = textures;
         }
 
         public static void Destroy(ref VectorLine line)
