@@ -200,6 +200,7 @@ public class SaveLoadTests
             Driver.Press("PopupManager", "ClosePopup", "DeleteDrawingFromGallery");
             Driver.Frames(2);
             Assert.DoesNotContain(name, Thumbnails().Select(t => t.GetComponent<ColoringPageThumbnail>().ColoringPageName));
+            Assert.Equal(name == second ? 4 : 0, Saved().Length);
             Assert.Equal(name == second, Driver.Find("IndexButtons/GalleryButton").activeSelf);
         }
         Assert.Empty(Saved());

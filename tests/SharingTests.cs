@@ -111,26 +111,6 @@ public class SharingTests
         Assert.False(social.twitterButton.activeSelf);
     }
 
-    [Fact]
-    public void DeletesTheChosenDrawingFromTheGallery()
-    {
-        Game.Start(Game.PageWithBoxes());
-        string kept = SaveDrawing("ColoringPages/1");
-        string deleted = SaveDrawing();
-        GameObject thumb = Driver.Find("SavedDrawings/0");
-        Assert.Equal(deleted, thumb.GetComponent<ColoringPageThumbnail>().ColoringPageName);
-        Driver.Press("SavedDrawings/0:ColoringPageThumbnail", "DeleteDrawing");
-        Assert.Equal(PopupType.DeleteDrawingFromGallery, PopupScreen.CurrentlyOpenPopup);
-        // the popup's yes
-        Driver.Press("InitColoringpageIndex", "DeleteSavedDrawingFromGallery");
-        Driver.Press("PopupManager", "ClosePopup", "DeleteDrawingFromGallery");
-        Assert.False(thumb.activeSelf);
-        Assert.Empty(Directory.GetFiles(MonkeysPath.SavingDataPath, deleted + "*"));
-        Assert.Equal(4, Directory.GetFiles(MonkeysPath.SavingDataPath, kept + "*").Length);
-        Assert.True(Driver.Find("GalleryButton").activeSelf);
-        Assert.Equal("", Game.Errors);
-    }
-
     // the index's Facebook button (when the settings list it) opens the popup, whose share is not asked again
     [Fact]
     public void SharesTheAppOnFacebook()
