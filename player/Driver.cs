@@ -218,10 +218,12 @@ namespace Player
             return System.Convert.ChangeType(arg, type, inv);
         }
 
-        // Typing into a text field: its Text takes the text.
+        // Typing into a text field: its Text takes the text, and its change event runs.
         public static void Type(string path, string text)
         {
-            Find(path).GetComponent<Text>().text = text;
+            GameObject field = Find(path);
+            field.GetComponent<Text>().text = text;
+            field.GetComponent<ValueChanged>()?.listener(text);
         }
 
         public static void Screenshot(string file)

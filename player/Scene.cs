@@ -10,6 +10,12 @@ using UnityEngine.UI;
 
 namespace Player
 {
+    // A text field's change event, as a Unity input field's: typing hands the new text to the listener.
+    public class ValueChanged : MonoBehaviour
+    {
+        public Action<string> listener;
+    }
+
     public static class Scene
     {
         // bottom first: the white background, drawn lines and fills, the page's lines, stamps, the waste basket
@@ -199,6 +205,7 @@ namespace Player
             GameObject getEmail = popup(PopupType.GetEmail).gameObject;
             getEmail.AddComponent<CheckEmailAdres>();
             GameObject email = Txt("EmailText", getEmail.transform, "");
+            email.AddComponent<ValueChanged>().listener = getEmail.GetComponent<CheckEmailAdres>().handleEmailChanged;
             GameObject feedback = Txt("FeedbackText", getEmail.transform, "");
             GameObject okButton = Img("OkButton", getEmail.transform, Color.white, 100, 60);
             okButton.SetActive(false);

@@ -176,7 +176,7 @@ public class ColoringPageStore : Singleton<ColoringPageStore>
         int noOfCreditsBefore = NoOfCreditsAvailable;
 
         NoOfCreditsAvailable = NoOfCreditsAvailable + noOfCredits;
-        creditCounterText.text = NoOfCreditsAvailable.ToString();
+        Creditcounter.Instance.SetCreditsAfterDelay(0, NoOfCreditsAvailable);
 
         if (noOfCreditsBefore > 0 && noOfCreditsAvailable <= 0)
         {

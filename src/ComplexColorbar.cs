@@ -46,6 +46,7 @@ public class ComplexColorbar : Singleton<ComplexColorbar>
             if (pencil.gameObject.name == "CustomColor")
             {
                 Destroy(pencil.gameObject);
+                coloringPencilsContainer.GetComponent<RectTransform>().sizeDelta = new Vector2(coloringPencilsContainer.GetComponent<RectTransform>().sizeDelta.x - 53, coloringPencilsContainer.GetComponent<RectTransform>().sizeDelta.y);
             }
         }
         DrawerMain.instance.ChangeCurColor(startColorPencil);

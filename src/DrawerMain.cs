@@ -32,6 +32,7 @@ public class DrawerMain : MonoBehaviour
     private Stack<UndoStackObject> undoStack = new Stack<UndoStackObject>();
     private bool busyWithDrawing;
     private int drawingFingerId;
+    private bool rainbowOnLeavingLine;
 
     public static DrawerMain instance
     {
@@ -194,7 +195,16 @@ public class DrawerMain : MonoBehaviour
             selectBar.DoShowBar("colorbar");
             colorBarBack = true;
         }
+        // the colour bar hides the rainbow pencil (and the rainbow) outside line mode; back on the line tool the rainbow comes back with it
+        if (previousMode == DrawingModes.draw)
+        {
+            rainbowOnLeavingLine = lineDrawer.UseRainbow;
+        }
         MainColorBarController.Instance.ActivateRainbowTool(activeDrawingMode == DrawingModes.draw);
+        if (activeDrawingMode == DrawingModes.draw && rainbowOnLeavingLine)
+        {
+            lineDrawer.ActivateRainbow();
+        }
         if (colorBarBack)
         {
             MainColorBarController.Instance.RebuildColorBar();

@@ -282,9 +282,10 @@ public class EraserDrawer : MonoBehaviour, IDrawer
         VectorLine lijn = vectroLines[lineCounter];
         VectorLine.Destroy(ref lijn);
         pointCounter = 0;
-        vectroLines[lineCounter] = new VectorLine("MyLineEraser-" + lineCounter, linePoints[lineCounter], lineTexture, lineThickness, LineType.Continuous, currentJoinType);
-
-        SetPropertiesOffCurrentLine();
+        splineStartIndex = 0;
+        startLineDrawn = false;
+        currentLineOrderSet = false;
+        InitObject();
         return;
     }
 

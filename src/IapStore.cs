@@ -136,6 +136,7 @@ public class IapStore : Singleton<IapStore>, IStoreListener
 	public void OnPurchaseFailed(Product i, PurchaseFailureReason p)
 	{
         Debug.Log("unitytest: Onpurchasefailed function done: ");
+        OnPurchaseFinished(i.definition.id, false);
     }
 
 	public bool IsProductPurchased(string productID)

@@ -87,6 +87,7 @@ public class ColorbarTests
         Driver.Wait(3);
         OpenPage(1);
         Assert.Empty(HistoryPencils());
+        Assert.Equal(width, container.sizeDelta.x);
         Assert.Equal(Driver.Find("Pencils/StartColor").GetComponent<Image>().color, DrawerMain.instance.CurColor);
     }
 

@@ -189,6 +189,21 @@ public class DrawingTests
         Assert.Equal(white, Px(At(.25f, .5f)));
         Assert.Equal(black, Px(At(.125f, .5f)));
         Assert.Equal(PencilColor("red"), Px(At(.25f, .4f)));
+
+        // a second finger cancels a stroke; the next stroke erases as before
+        Driver.Press("DrawerMain", "SelectTool", "Fill");
+        Tap(At(.75f, .5f));
+        Driver.Press("DrawerMain", "SelectTool", "Eraser");
+        Vector2 a = At(.55f, .5f), b = At(.6f, .5f);
+        Host.SetTouches(new Touch { position = a, phase = TouchPhase.Began });
+        Host.Frame();
+        Host.SetTouches(new Touch { position = b, deltaPosition = b - a, phase = TouchPhase.Moved });
+        Host.Frame();
+        Driver.Pinch(360, 300, 100, 100);
+        Drag(At(.55f, .5f), At(.95f, .5f));
+        Shot();
+        Assert.Equal(white, Px(At(.75f, .5f)));
+        Assert.True(Game.Errors == "", Game.Errors);
     }
 
     [Fact]
@@ -308,5 +323,15 @@ public class DrawingTests
         Assert.True(selectBar.GetBool("ColorBarUp"));
         Assert.False(selectBar.GetBool("StampBarUp"));
         Assert.True(up("green"));
+
+        // the rainbow pencil, a fill, back to the line tool: the rainbow pencil is up and draws in rainbow colours
+        Driver.Press("LineDrawer", "ActivateRainbow");
+        Driver.Press("ColorPanelContent/RainbowBackground:PushDown", "doPush");
+        Driver.Press("DrawerMain", "SelectTool", "Fill");
+        Driver.Press("DrawerMain", "SelectTool", "Line");
+        Assert.True(up("RainbowBackground"));
+        Drag(new Vector2(50, 1000), new Vector2(670, 1000), 30);
+        Shot();
+        Assert.True(Enumerable.Range(50, 620).Select(x => Px(new Vector2(x, 1000))).Distinct().Count() >= 5);
     }
 }

@@ -16,7 +16,7 @@ public class EbookTests
     }
 
     [Fact]
-    public void BuyingUnpaidKeepsAskingAndPaidAsksTheAddress()
+    public void AnUnpaidPurchaseIsHandedBackAndAPaidOneAsksTheAddress()
     {
         StartEbook();
         Assert.True(Ebook.Instance.EbookAvailableForPurchase);
@@ -25,21 +25,22 @@ public class EbookTests
 
         Driver.Press("Ebook", "BuyEbook");
         Driver.Frames(1);
-        Assert.Equal(EbookPurchaseStatus.PushedBuy, Ebook.Instance.CurrentStatus);
-        Assert.Equal(PopupType.EbookPromo, PopupScreen.CurrentlyOpenPopup);
+        Assert.Equal(EbookPurchaseStatus.BaseState, Ebook.Instance.CurrentStatus);
+        Assert.Equal(PopupType.Notification, PopupScreen.CurrentlyOpenPopup);
+        Assert.Equal("Something went wrong. Please try again.", Driver.Find("NotificationText").GetComponent<Text>().text);
 
-        Host.SetPaid("ebook1");
+        Host.PaidProducts.Add("ebook1");
         Driver.Press("Ebook", "BuyEbook");
         Assert.Equal(EbookPurchaseStatus.PaymentSucces, Ebook.Instance.CurrentStatus);
         Assert.Equal(PopupType.GetEmail, PopupScreen.CurrentlyOpenPopup);
         Assert.False(PopupManager.instance.IsPromoAvailable(PopupType.EbookPromo));
 
-        Driver.Type("EmailText", "Mary.Jones@Example.com");
-        Driver.Press("GetEmail:CheckEmailAdres", "handleEmailChanged", "Mary.Jones@Example.com");
+        // typing runs the field's check: the feedback and the OK button follow the address
         Text feedback = Driver.Find("FeedbackText").GetComponent<Text>();
+        Driver.Type("EmailText", "Mary.Jones@Example.com");
         Assert.Equal(("Valid Email Address", Color.green), (feedback.text, feedback.color));
         Assert.True(Driver.Find("GetEmail/OkButton").activeSelf);
-        Driver.Press("GetEmail:CheckEmailAdres", "handleEmailChanged", "mary@example");
+        Driver.Type("EmailText", "mary@example");
         Assert.Equal(("Email Address not valid", Color.red), (feedback.text, feedback.color));
         Assert.False(Driver.Find("GetEmail/OkButton").activeSelf);
         Assert.Equal("", Game.Errors);
@@ -51,7 +52,7 @@ public class EbookTests
         StartEbook();
         Ebook.Instance.testSetStatus("PushedBuy");
         Game.Theme("isEbookAvailable", true);
-        Game.Restart(() => Host.SetPaid("ebook1"));
+        Game.Restart(() => Host.PaidProducts.Add("ebook1"));
         Assert.Equal(EbookPurchaseStatus.PaymentSucces, Ebook.Instance.CurrentStatus);
         Assert.Equal(PopupType.GetEmail, PopupScreen.CurrentlyOpenPopup);
         Assert.False(Ebook.Instance.EbookAvailableForPurchase);

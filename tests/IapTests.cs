@@ -21,7 +21,7 @@ public class IapTests
         Assert.True(AdvertisingManager.Instance.ShowAds);
         Assert.True(NoAdsButton());
 
-        Host.SetPaid("noads");
+        Host.PaidProducts.Add("noads");
         Driver.Press("IapStore", "IndexNoAdsClicked");
         Assert.False(AdvertisingManager.Instance.ShowAds);
         Assert.False(NoAdsButton());
@@ -33,7 +33,7 @@ public class IapTests
         Assert.DoesNotContain(Host.SdkLog, l => l.EndsWith(" shown") && !l.Contains("banner"));
 
         // the store still knows the purchase after a restart
-        Game.Restart(() => Host.SetPaid("noads"));
+        Game.Restart(() => Host.PaidProducts.Add("noads"));
         Assert.False(AdvertisingManager.Instance.ShowAds);
         Assert.False(NoAdsButton());
         Assert.DoesNotContain(Host.SdkLog, l => l.Contains(" banner "));
@@ -43,7 +43,7 @@ public class IapTests
     [Fact]
     public void APurchaseIsRestoredFromTheStoreAndRememberedOffline()
     {
-        Game.Start(phone: () => Host.SetPaid("noads"));
+        Game.Start(phone: () => Host.PaidProducts.Add("noads"));
         Assert.False(AdvertisingManager.Instance.ShowAds);
         Assert.Equal(-90, Driver.Find("IndexPage").GetComponent<RectTransform>().offsetMin.y);
         Assert.Equal("yes", PlayerPrefs.GetString("noads"));
@@ -59,7 +59,7 @@ public class IapTests
         Game.Start();
         Driver.Press("IapStore", "IndexNoAdsClicked");
         Assert.Equal(PopupType.NoAds, PopupScreen.CurrentlyOpenPopup);
-        Host.SetPaid("noads");
+        Host.PaidProducts.Add("noads");
         Driver.Press("IapStore", "PurchaseNoAds");
         Assert.Equal(PopupType.none, PopupScreen.CurrentlyOpenPopup);
         Assert.False(NoAdsButton());

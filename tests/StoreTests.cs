@@ -98,19 +98,20 @@ public class StoreTests
         Assert.False(ColoringPageStore.Instance.AllOpen);
         Assert.False(IapStore.Instance.NoAdsBought);
 
-        Host.SetPaid("10coloringpages");
+        Host.PaidProducts.Add("10coloringpages");
         ColoringPageStore.Instance.buyProduct("10coloringpages");
+        Driver.Wait(1);
         Assert.Equal("10", Text("CoinsCounter/CreditCount"));
         Assert.Equal(plain, Lock(0));
         Assert.True(IapStore.Instance.NoAdsBought);
 
-        Host.SetPaid("unlockall");
+        Host.PaidProducts.Add("unlockall");
         ColoringPageStore.Instance.buyProduct("unlockall");
         Assert.False(Driver.Find("IndexPage/CoinsCounter").activeSelf);
         Assert.False(Driver.Find("ColoringPages/0/lock").activeSelf);
 
         // bought elsewhere: the store's connect opens all
-        StartLimited(0, () => Host.SetPaid("unlockall"));
+        StartLimited(0, () => Host.PaidProducts.Add("unlockall"));
         Assert.True(ColoringPageStore.Instance.AllOpen);
         Assert.False(Driver.Find("ColoringPages/0/lock").activeSelf);
     }
@@ -124,7 +125,7 @@ public class StoreTests
         Assert.False(noads.activeSelf);
         ColoringPageStore.Instance.ShareAppOnFacebook();
         Assert.Contains("pkg=com.facebook.katana", Game.Log);
-        Driver.Wait(1.1f);
+        Driver.Wait(2.3f);
         Assert.Equal("1", Text("CoinsCounter/CreditCount"));
         Assert.Equal(plain, Lock(0));
         Assert.False(facebook.activeSelf);
@@ -136,19 +137,23 @@ public class StoreTests
     }
 
     [Fact]
-    public void TheCreditCounterCountsToTheNewNumber()
+    public void TheCreditCounterCountsUpToBoughtPagesAndDownForASpentCredit()
     {
-        StartLimited(2);
+        StartLimited(2, () => Host.PaidProducts.Add("10coloringpages"));
         Text count = Driver.Find("CoinsCounter/CreditCount").GetComponent<Text>();
         string seen = "", last = null;
-        foreach (int credits in new[] { 5, 3 })
+        Action watch = () =>
         {
-            Creditcounter.Instance.SetCreditsAfterDelay(0.5f, credits);
             for (int frame = 0; frame < 90; frame++, Driver.Frames(1))
             {
-                seen += (count.text != last ? last = count.text : "") + (frame == 25 ? "|" : "");
+                seen += count.text != last ? " " + (last = count.text) : "";
             }
-        }
-        Assert.Equal("2|345|43", seen);
+        };
+        ColoringPageStore.Instance.buyProduct("10coloringpages");
+        watch();
+        Driver.Press("Coloring", "loadKleurplaatFromImage", "ColoringPages/0");
+        seen += " |";
+        watch();
+        Assert.Equal(" 2 3 4 5 6 7 8 9 10 11 12 | 11", seen);
     }
 }

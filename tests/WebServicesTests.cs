@@ -52,11 +52,9 @@ public class WebServicesTests : IDisposable
         File.WriteAllText(SettingsFile, xml.Substring(0, start) + value + xml.Substring(xml.IndexOf("</" + name + ">")));
     }
 
-    // The address typed into the e-mail popup, as its text field reports each change.
     static void TypeEmail(string email)
     {
         Driver.Type(GetEmail + "/EmailText", email);
-        Driver.Press(GetEmail + ":CheckEmailAdres", "handleEmailChanged", email);
     }
 
     static void SendEmail(string email)
@@ -89,6 +87,22 @@ public class WebServicesTests : IDisposable
     }
 
     [Fact]
+    public void WithNoConnectionNothingIsFetchedAndTheMailWaits()
+    {
+        SetSetting("ad_networks", "admob");
+        Game.Start(phone: () =>
+        {
+            Phone();
+            Application.internetReachability = NetworkReachability.NotReachable;
+        });
+        Assert.Equal("superawesomevideo,superawesomeinterstitial,applovin,admob", SettingsIni.iniSettings.ad_networks);
+        SendEmail("me@example.com");
+        Assert.Equal(EbookPurchaseStatus.MailAdresCollected, Ebook.Instance.CurrentStatus);
+        Assert.Empty(Outbox);
+        Assert.DoesNotContain("GET /", Game.Log);
+    }
+
+    [Fact]
     public void AnUnknownPackageLeavesTheFirstStartValues()
     {
         SetSetting("ad_networks", "admob");
@@ -107,7 +121,7 @@ public class WebServicesTests : IDisposable
     {
         Game.Theme("isEbookAvailable", true);
         Game.Start(phone: Phone);
-        Host.SetPaid("ebook1");
+        Host.PaidProducts.Add("ebook1");
         Driver.Press("Ebook", "BuyEbook");
         Driver.Frames(2);
         Assert.Equal(PopupType.GetEmail, PopupScreen.CurrentlyOpenPopup);

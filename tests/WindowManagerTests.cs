@@ -58,7 +58,7 @@ public class WindowManagerTests
     [Fact]
     public void WithAdsBoughtOffHomeGoesStraightToTheIndex()
     {
-        Game.Start(Game.PageWithBoxes(), null, () => Host.SetPaid("noads"));
+        Game.Start(Game.PageWithBoxes(), null, () => Host.PaidProducts.Add("noads"));
         Assert.False(AdvertisingManager.Instance.ShowAds);
         OpenPageAndFill();
         Driver.Press("WindowManager", "CanvasToIndex");

@@ -21,11 +21,6 @@ namespace UnityEngine
         /// <summary>When true, an AdMob interstitial being shown is also clicked (it leaves the application).</summary>
         public static bool ClickInterstitials;
 
-        public static void SetPaid(string productId)
-        {
-            PaidProducts.Add(productId);
-        }
-
         /// <summary>Clicks the AdMob banner on screen, if there is one.</summary>
         public static void ClickBanner()
         {

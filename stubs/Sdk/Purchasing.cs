@@ -1,6 +1,6 @@
 // Stands in for Unity IAP (UnityEngine.Purchasing): a store that answers unpaid. Initialize reports the
 // builder's products with the prices of Host.Prices; a purchase goes through, and the product has a receipt,
-// only for the products that test code put in Host.PaidProducts (Host.SetPaid).
+// only for the products that test code put in Host.PaidProducts.
 using System.Collections.Generic;
 using System.Linq;
 

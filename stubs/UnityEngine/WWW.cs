@@ -1,5 +1,6 @@
 // Stands in for UnityEngine.WWW: a real HTTP GET, answered before the next frame. Host.WebHosts sends a named host to a
-// local address (plain http, same path and query); other hosts than loopback are not reached.
+// local address (plain http, same path and query); other hosts than loopback are not reached, and with no
+// connection (Application.internetReachability NotReachable) no request is made.
 using System;
 using System.Net.Http;
 using System.Text;
@@ -14,6 +15,11 @@ namespace UnityEngine
         public WWW(string url)
         {
             string target = null;
+            if (Application.internetReachability == NetworkReachability.NotReachable)
+            {
+                error = "No internet connection";
+                return;
+            }
             if (Uri.TryCreate(url, UriKind.Absolute, out Uri uri))
             {
                 if (Host.WebHosts.TryGetValue(uri.Host, out string local))
