@@ -100,9 +100,7 @@ namespace Player
             GameObject moreAppsButton = Img("MoreAppsButton", buttons, Color.white, 100, 100);
             GameObject ebookButton = Img("EbookButton", buttons, Color.white, 100, 100);
             GameObject facebookButton = Img("FacebookButton", buttons, Color.white, 100, 100);
-            GameObject twitterButton = Img("TwitterButton", buttons, Color.white, 100, 100);
-            GameObject whatsappButton = Img("WhatsappButton", buttons, Color.white, 100, 100);
-            foreach (GameObject b in new[] { reviewButton, iapButton, moreAppsButton, ebookButton, facebookButton, twitterButton, whatsappButton })
+            foreach (GameObject b in new[] { reviewButton, iapButton, moreAppsButton, ebookButton, facebookButton })
             {
                 b.SetActive(false);
             }
@@ -216,13 +214,15 @@ namespace Player
             GameObject facebookStore = Img("FacebookStoreButton", store, Color.white, 100, 60);
             GameObject noadsStore = Img("NoAdsStoreButton", store, Color.white, 100, 60);
             GameObject explain = Txt("ExplainText", popup(PopupType.ColoringPageStoreExplain), "");
-            Transform share = popup(PopupType.ShareFromGallery);
-            GameObject[] shareButtons = new GameObject[5];
+            // the share buttons, from the gallery and from the canvas; the app buttons show for installed apps
+            GameObject[] shareButtons = new GameObject[5], canvasShareButtons = new GameObject[5];
             string[] shareNames = { "All", "Facebook", "Mail", "Twitter", "Whatsapp" };
             for (int i = 0; i < 5; i++)
             {
-                shareButtons[i] = Swap(Img(shareNames[i], share, Color.white, 100, 100));
+                shareButtons[i] = Swap(Img(shareNames[i], popup(PopupType.ShareFromGallery), Color.white, 100, 100));
+                canvasShareButtons[i] = Img(shareNames[i], popup(PopupType.ShareDrawing), Color.white, 100, 100);
                 shareButtons[i].SetActive(i != 1 && i < 3);
+                canvasShareButtons[i].SetActive(i != 1 && i < 3);
             }
             GameObject waitPanel = Img("WaitPanel", popupContainer.transform, Hex("80000000"), w, h);
             GameObject saving = Txt("SavingText", waitPanel.transform, "");
@@ -308,7 +308,8 @@ namespace Player
             Set(pageStore.GetComponent<ColoringPageStore>(), "coloringShopExplainText", explain, "price10Pages", price10, "priceUnlockAll", priceAll,
                 "priceNoAds", priceNoAds, "creditCounterText", coinsText, "coinsCounter", coins, "facebookStoreButton", facebookStore, "noAdsStoreButton", noadsStore);
             Set(creditCounter.GetComponent<Creditcounter>(), "creditCount", coinsText);
-            Set(social.GetComponent<SocialManager>(), "facebookButton", facebookButton, "twitterButton", twitterButton, "whatsappButton", whatsappButton,
+            Set(social.GetComponent<SocialManager>(), "facebookButton", canvasShareButtons[1], "twitterButton", canvasShareButtons[3],
+                "whatsappButton", canvasShareButtons[4],
                 "galleryFacebookButton", shareButtons[1], "galleryTwitterButton", shareButtons[3], "galleryWhatsappButton", shareButtons[4],
                 "galleryOtherButtonSwap", shareButtons[0], "galleryFacebookButtonSwap", shareButtons[1], "galleryEmailButtonSwap", shareButtons[2],
                 "galleryTwitterButtonSwap", shareButtons[3], "galleryWhatsappButtonSwap", shareButtons[4]);

@@ -84,22 +84,19 @@ public class SaveLoad : Singleton<SaveLoad>
         coloring.Name = naam;
         string path = MonkeysPath.SavingDataPath + "/" + naam;
 
-        // captured at zoom 1, the zoom given back afterwards
-        Transform zoomContainer = ZoomContainer.Instance.transform;
-        Vector3 zoomScale = zoomContainer.localScale;
-        Vector3 zoomPosition = zoomContainer.localPosition;
-        ZoomContainer.Instance.ResetZoom();
-
-        fetchTextureClean();
-        byte[] total = savingTextureClean.EncodeToPNG();
-        File.WriteAllBytes(path + "_total.png", total);
-        File.WriteAllBytes(path + "_share.png", total);
-
         GameObject[] stamps = GameObject.FindGameObjectsWithTag("StampObject");
-        showPageAndStamps(stamps, false);
-        fetchTextureClean();
-        showPageAndStamps(stamps, true);
-        File.WriteAllBytes(path + "_clean.png", savingTextureClean.EncodeToPNG());
+        atZoom1(() =>
+        {
+            fetchTextureClean();
+            byte[] total = savingTextureClean.EncodeToPNG();
+            File.WriteAllBytes(path + "_total.png", total);
+            File.WriteAllBytes(path + "_share.png", total);
+
+            showPageAndStamps(stamps, false);
+            fetchTextureClean();
+            showPageAndStamps(stamps, true);
+            File.WriteAllBytes(path + "_clean.png", savingTextureClean.EncodeToPNG());
+        });
 
         List<StampSaveObject> stampSaveObjects = new List<StampSaveObject>();
         foreach (GameObject stamp in stamps)
@@ -111,8 +108,6 @@ public class SaveLoad : Singleton<SaveLoad>
         {
             new XmlSerializer(typeof(List<StampSaveObject>)).Serialize(stream, stampSaveObjects);
         }
-        zoomContainer.localScale = zoomScale;
-        zoomContainer.localPosition = zoomPosition;
         DrawerMain.instance.BoolSaveNecessary = false;
 
         // one thumbnail for this drawing, first in the gallery; the old one is hidden as the gallery's delete does
@@ -129,6 +124,18 @@ public class SaveLoad : Singleton<SaveLoad>
             index.SetAsFirstInSavedScrollrect(naam);
         }
         WindowManager.instance.MakeGalleryButtonActive(true);
+    }
+
+    // captures at zoom 1, the zoom given back afterwards
+    void atZoom1(Action capture)
+    {
+        Transform zoomContainer = ZoomContainer.Instance.transform;
+        Vector3 zoomScale = zoomContainer.localScale;
+        Vector3 zoomPosition = zoomContainer.localPosition;
+        ZoomContainer.Instance.ResetZoom();
+        capture();
+        zoomContainer.localScale = zoomScale;
+        zoomContainer.localPosition = zoomPosition;
     }
 
     void showPageAndStamps(GameObject[] stamps, bool show)
@@ -189,5 +196,16 @@ public class SaveLoad : Singleton<SaveLoad>
         {
             Sharing.ShareImageFileOnAndroidWithMethod(SettingsLocale.ShareMessage + SettingsTheme.AppHttpUrl, shareFile, sharingMethods.General);
         }
+    }
+
+    // the ShareDrawing popup's buttons on Android, by the modes SocialManager.ShareImageFromGallery takes
+    static readonly Dictionary<string, sharingMethods> shareModes = new Dictionary<string, sharingMethods> {
+        { "all", sharingMethods.General }, { "face", sharingMethods.Facebook }, { "mail", sharingMethods.Email },
+        { "twit", sharingMethods.Twitter }, { "whatsapp", sharingMethods.Whatsapp } };
+
+    public void ShareOnAndroid(string mode)
+    {
+        atZoom1(fetchTextureClean);
+        Sharing.ShareImageTextureOnAndroidWithMethod(SettingsLocale.ShareMessage + SettingsTheme.AppHttpUrl, savingTextureClean, shareModes[mode]);
     }
 }

@@ -42,6 +42,48 @@ public class SharingTests
         Assert.Equal("", Game.Errors);
     }
 
+    // the canvas's share popup shares the canvas as seen at zoom 1 (page lines and fills), written as the temp jpg
+    [Fact]
+    public void SharesTheCanvasAsDrawnFromItsPopup()
+    {
+        Game.Start(Game.PageWithBoxes(), phone: () => Host.InstalledApps.Add(Whatsapp));
+        Driver.Press("Coloring", "loadKleurplaatFromImage", "ColoringPages/0");
+        Driver.Frames(5);
+        Bounds page = Coloring.Instance.GetComponent<SpriteRenderer>().bounds;
+        Vector2 fill = new Vector2(page.min.x + page.size.x / 4, page.center.y), line = new Vector2(page.min.x + page.size.x / 8, page.center.y);
+        Driver.Tap(fill.x, fill.y);
+        Driver.Pinch(360, 700, 100, 300);
+        Driver.Press("PopupManager", "ShowSaveSharePopup", "true");
+        Assert.Equal(PopupType.ShareDrawing, PopupScreen.CurrentlyOpenPopup);
+        Assert.Equal(new[] { true, false, true, false, true }, new[] { "All", "Facebook", "Mail", "Twitter", "Whatsapp" }
+            .Select(b => Driver.Find("ShareDrawing/" + b).activeSelf));
+        Vector3 zoom = ZoomContainer.Instance.transform.localScale;
+
+        Driver.Press("SaveLoad", "ShareOnAndroid", "whatsapp");
+        string jpg = MonkeysPath.ExternalPath + "/tempshare/Coloringpage.jpg";
+        Assert.Contains("Android: permission 0 asked, PERMISSION_GRANTED", Host.SdkLog);
+        Assert.StartsWith("Android: startActivity android.content.Intent { act=android.intent.action.SEND, typ=image/jpeg,", LastIntent());
+        Assert.Contains("uri=file://" + jpg + " }", LastIntent());
+        Assert.EndsWith("TEXT=" + SettingsLocale.ShareMessage + SettingsTheme.AppHttpUrl + ", pkg=" + Whatsapp + " }", LastIntent());
+        Assert.Equal(zoom, ZoomContainer.Instance.transform.localScale);
+        Texture2D shared = new Texture2D(2, 2);
+        shared.LoadImage(File.ReadAllBytes(jpg));
+        Assert.Equal((Screen.width, CanvasBackground.Instance.CanvasHeight), (shared.width, shared.height));
+        int minY = (int)CanvasBackground.Instance.CanvasMinY;
+        Color red = Driver.Find("ColorPanelContent/red").GetComponent<UnityEngine.UI.Image>().color;
+        System.Func<Color, Vector2, bool> near = (c, p) =>
+        {
+            Color seen = shared.GetPixel((int)p.x, (int)p.y - minY);
+            return System.Math.Abs(c.r - seen.r) + System.Math.Abs(c.g - seen.g) + System.Math.Abs(c.b - seen.b) < 0.15f;
+        };
+        Assert.True(near(red, fill) && near(Color.black, line));
+
+        Driver.Press("SaveLoad", "ShareOnAndroid", "mail");
+        Assert.Contains("act=android.intent.action.CHOOSER", LastIntent());
+        Assert.Contains("typ=message/rfc822", LastIntent());
+        Assert.Equal("", Game.Errors);
+    }
+
     // each mode has its target: an app's package, or the chooser with a mail type; any other mode shares nothing
     [Fact]
     public void EachShareModeGoesToItsTarget()
@@ -72,6 +114,9 @@ public class SharingTests
         Driver.Press("SocialManager", "ShareImageFromGallery", "all");
         Assert.Equal(PopupType.Notification, PopupScreen.CurrentlyOpenPopup);
         Assert.Contains("need permission to access your files", Driver.Find("NotificationText").GetComponent<UnityEngine.UI.Text>().text);
+        Driver.Press("PopupManager", "ClosePopup", "Notification");
+        Driver.Press("SaveLoad", "ShareOnAndroid", "all");
+        Assert.Equal(PopupType.Notification, PopupScreen.CurrentlyOpenPopup);
         Assert.Null(LastIntent());
     }
 
