@@ -210,14 +210,11 @@ public class Coloring : Singleton<Coloring>
         kleurplaatTexture.filterMode = FilterMode.Point;
         kleurplaatTexture.LoadImage(bindata.bytes);
 
-        // rescale the the kleurplaatRenderer
-        float scaleFactor = Mathf.Min((float)CanvasBackground.Instance.CanvasHeight / (float)kleurplaatTexture.height, (float)Screen.width / (float)kleurplaatTexture.width) * 0.9f;
-        float prospectedPixelsHeight = kleurplaatTexture.height * scaleFactor;
-        scaleFactor /= (prospectedPixelsHeight / Mathf.FloorToInt(prospectedPixelsHeight));
-
-        //center image in screen
-        int offsetLeft = Mathf.RoundToInt((Screen.width - kleurplaatTexture.width * scaleFactor) / 2);
-        int offsetBottom = Mathf.RoundToInt((CanvasBackground.Instance.CanvasHeight - kleurplaatTexture.height * scaleFactor) / 2);
+        // rescale the the kleurplaatRenderer and center image in screen
+        Vector3 placement = PagePlacement(Screen.width, CanvasBackground.Instance.CanvasHeight, kleurplaatTexture);
+        float scaleFactor = placement.x;
+        int offsetLeft = (int)placement.y;
+        int offsetBottom = (int)placement.z;
 
         Destroy(kleurplaatRenderer.sprite);
         kleurplaatRenderer.sprite = Sprite.Create(kleurplaatTexture, new Rect(0.0f, 0.0f, kleurplaatTexture.width, kleurplaatTexture.height), Vector2.zero, 1f / scaleFactor);
@@ -245,6 +242,19 @@ public class Coloring : Singleton<Coloring>
             SaveLoad.Instance.DrawDrawingOnCanvas(naam);
             loadedDrawingGameObject.SetActive(true);
         }
+    }
+
+    // the page's scale and its offset (left, bottom) on a canvas of the size given
+    public static Vector3 PagePlacement(float canvasWidth, float canvasHeight, Texture2D kleurplaatTexture)
+    {
+        float scaleFactor = Mathf.Min(canvasHeight / (float)kleurplaatTexture.height, canvasWidth / (float)kleurplaatTexture.width) * 0.9f;
+        float prospectedPixelsHeight = kleurplaatTexture.height * scaleFactor;
+        scaleFactor /= (prospectedPixelsHeight / Mathf.FloorToInt(prospectedPixelsHeight));
+
+        //center image in screen
+        int offsetLeft = Mathf.RoundToInt((canvasWidth - kleurplaatTexture.width * scaleFactor) / 2);
+        int offsetBottom = Mathf.RoundToInt((canvasHeight - kleurplaatTexture.height * scaleFactor) / 2);
+        return new Vector3(scaleFactor, offsetLeft, offsetBottom);
     }
 
     public void ScanForFloodfill() {

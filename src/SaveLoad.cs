@@ -102,7 +102,8 @@ public class SaveLoad : Singleton<SaveLoad>
         foreach (GameObject stamp in stamps)
         {
             SpriteRenderer stampRenderer = stamp.GetComponent<SpriteRenderer>();
-            stampSaveObjects.Add(new StampSaveObject(stamp.transform.position.x, stamp.transform.position.y, stamp.transform.lossyScale.x, stamp.transform.lossyScale.y, stampRenderer.sprite.name, stampRenderer.sortingOrder));
+            // kept from the canvas's bottom left, as the drawing
+            stampSaveObjects.Add(new StampSaveObject(stamp.transform.position.x, stamp.transform.position.y - CanvasBackground.Instance.CanvasMinY, stamp.transform.lossyScale.x, stamp.transform.lossyScale.y, stampRenderer.sprite.name, stampRenderer.sortingOrder));
         }
         using (FileStream stream = new FileStream(path + ".xml", FileMode.Create))
         {
@@ -170,9 +171,22 @@ public class SaveLoad : Singleton<SaveLoad>
     {
         ZoomContainer.Instance.ResetZoom();
 
+        // saved on a canvas of the texture's size: scaled and moved so that it meets the page where it is now placed
+        // (a blank page's drawing fits the canvas, centred); at an unchanged size nothing moves
         Texture2D texture = GetTextureFromDisk(naam + "_clean.png");
-        loadedDrawing.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero, 1f);
-        loadedDrawing.transform.position = new Vector3(0, CanvasBackground.Instance.CanvasMinY, loadedDrawing.transform.position.z);
+        float width = Screen.width, height = CanvasBackground.Instance.CanvasHeight;
+        Sprite page = Coloring.Instance.GetComponent<SpriteRenderer>().sprite;
+        float fit = Mathf.Min(width / texture.width, height / texture.height);
+        Vector3 before = new Vector3(1, 0, 0), now = new Vector3(fit, (width - texture.width * fit) / 2, (height - texture.height * fit) / 2);
+        if (page != null)
+        {
+            before = Coloring.PagePlacement(texture.width, texture.height, page.texture);
+            now = Coloring.PagePlacement(width, height, page.texture);
+        }
+        float scale = now.x / before.x;
+        Vector2 offset = new Vector2(now.y - before.y * scale, CanvasBackground.Instance.CanvasMinY + now.z - before.z * scale);
+        loadedDrawing.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero, 1f / scale);
+        loadedDrawing.transform.position = new Vector3(offset.x, offset.y, loadedDrawing.transform.position.z);
 
         string xmlPath = MonkeysPath.SavingDataPath + "/" + naam + ".xml";
         if (File.Exists(xmlPath))
@@ -182,7 +196,7 @@ public class SaveLoad : Singleton<SaveLoad>
                 List<StampSaveObject> stamps = (List<StampSaveObject>)new XmlSerializer(typeof(List<StampSaveObject>)).Deserialize(stream);
                 foreach (StampSaveObject stamp in stamps)
                 {
-                    stampDrawer.DrawFromObject(stamp);
+                    stampDrawer.DrawFromObject(new StampSaveObject(offset.x + stamp.posX * scale, offset.y + stamp.posY * scale, stamp.width * scale, stamp.height * scale, stamp.spriteName, stamp.sortingOrder));
                 }
             }
         }

@@ -132,6 +132,47 @@ public class SaveLoadTests
         Assert.Equal("", Game.Errors);
     }
 
+    // reopened on a smaller canvas: the fill meets the page's lines where the page now sits, the stamp keeps its place on
+    // the page, and a blank page's line is scaled to the canvas
+    [Fact]
+    public void ADrawingReopenedAfterTheCanvasChangedSizeMeetsThePage()
+    {
+        Game.Start(Game.PageWithBoxes());
+        Driver.Press("Coloring", "ShowClearCanvas");
+        Driver.Drag(100, 800, 620, 800);
+        Home();
+        OpenPageAndFill(0);
+        Driver.Press("DrawerMain", "SelectTool", "Stamp");
+        Driver.Tap(rightX, boxY);
+        Driver.Frames(2);
+        Func<Vector3> onPage = () =>
+        {
+            Bounds page = Coloring.Instance.GetComponent<SpriteRenderer>().bounds;
+            Transform stamp = Assert.Single(GameObject.FindGameObjectsWithTag("StampObject")).transform;
+            return new Vector3((stamp.position.x - page.min.x) / page.size.x, (stamp.position.y - page.min.y) / page.size.y, stamp.lossyScale.x / page.size.y);
+        };
+        Vector3 stampBefore = onPage();
+        Home();
+
+        Screen.height = 1100;
+        Driver.Press("Coloring", "loadKleurplaatFromImage", "SavedDrawings/0");
+        Driver.Wait(1);
+        Bounds now = Coloring.Instance.GetComponent<SpriteRenderer>().bounds;
+        float line = now.min.x + now.size.x / 8, y = now.center.y;
+        Assert.True(White(Game.Pixel((int)line - 15, (int)y)));
+        Assert.True(Red(Game.Pixel((int)line + 15, (int)y)));
+        Vector3 stampNow = onPage();
+        Assert.True((stampBefore - stampNow).magnitude < 0.005f, stampBefore + " " + stampNow);
+
+        Home();
+        Driver.Press("Coloring", "loadKleurplaatFromImage", "SavedDrawings/" + Thumbnails().First(t => t.GetComponent<ColoringPageThumbnail>().ColoringPageName.StartsWith("clear")).GetSiblingIndex());
+        Driver.Wait(1);
+        CanvasBackground canvas = CanvasBackground.Instance;
+        Assert.False(White(Game.Pixel(360, canvas.CanvasMinY + canvas.CanvasHeight * (800 - canvasMinY) / (1280 - canvasMinY))));
+        Assert.True(White(Game.Pixel(360, 800)));
+        Assert.Equal("", Game.Errors);
+    }
+
     [Fact]
     public void BlankAndMysteryPagesSaveUnderTheirNamesAndTheGalleryListsTheNewestFirstAfterARestart()
     {
