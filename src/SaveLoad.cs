@@ -85,6 +85,7 @@ public class SaveLoad : Singleton<SaveLoad>
         string path = MonkeysPath.SavingDataPath + "/" + naam;
 
         GameObject[] stamps = GameObject.FindGameObjectsWithTag("StampObject");
+        List<StampSaveObject> stampSaveObjects = new List<StampSaveObject>();
         atZoom1(() =>
         {
             fetchTextureClean();
@@ -96,15 +97,14 @@ public class SaveLoad : Singleton<SaveLoad>
             fetchTextureClean();
             showPageAndStamps(stamps, true);
             File.WriteAllBytes(path + "_clean.png", savingTextureClean.EncodeToPNG());
-        });
 
-        List<StampSaveObject> stampSaveObjects = new List<StampSaveObject>();
-        foreach (GameObject stamp in stamps)
-        {
-            SpriteRenderer stampRenderer = stamp.GetComponent<SpriteRenderer>();
-            // kept from the canvas's bottom left, as the drawing
-            stampSaveObjects.Add(new StampSaveObject(stamp.transform.position.x, stamp.transform.position.y - CanvasBackground.Instance.CanvasMinY, stamp.transform.lossyScale.x, stamp.transform.lossyScale.y, stampRenderer.sprite.name, stampRenderer.sortingOrder));
-        }
+            foreach (GameObject stamp in stamps)
+            {
+                SpriteRenderer stampRenderer = stamp.GetComponent<SpriteRenderer>();
+                // kept from the canvas's bottom left, as the drawing
+                stampSaveObjects.Add(new StampSaveObject(stamp.transform.position.x, stamp.transform.position.y - CanvasBackground.Instance.CanvasMinY, stamp.transform.lossyScale.x, stamp.transform.lossyScale.y, stampRenderer.sprite.name, stampRenderer.sortingOrder));
+            }
+        });
         using (FileStream stream = new FileStream(path + ".xml", FileMode.Create))
         {
             new XmlSerializer(typeof(List<StampSaveObject>)).Serialize(stream, stampSaveObjects);

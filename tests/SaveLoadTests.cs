@@ -74,6 +74,14 @@ public class SaveLoadTests
         return Thumbnails()[i].GetComponent<ColoringPageThumbnail>().ColoringPageName;
     }
 
+    // the one stamp's place and size on the page, in the page's size
+    static Vector3 StampOnPage()
+    {
+        Bounds page = Coloring.Instance.GetComponent<SpriteRenderer>().bounds;
+        Transform stamp = Assert.Single(GameObject.FindGameObjectsWithTag("StampObject")).transform;
+        return new Vector3((stamp.position.x - page.min.x) / page.size.x, (stamp.position.y - page.min.y) / page.size.y, stamp.lossyScale.x / page.size.y);
+    }
+
     static int[] Rgb(Color32[] pixels)
     {
         return pixels.Select(c => c.r << 16 | c.g << 8 | c.b).ToArray();
@@ -145,13 +153,7 @@ public class SaveLoadTests
         Driver.Press("DrawerMain", "SelectTool", "Stamp");
         Driver.Tap(rightX, boxY);
         Driver.Frames(2);
-        Func<Vector3> onPage = () =>
-        {
-            Bounds page = Coloring.Instance.GetComponent<SpriteRenderer>().bounds;
-            Transform stamp = Assert.Single(GameObject.FindGameObjectsWithTag("StampObject")).transform;
-            return new Vector3((stamp.position.x - page.min.x) / page.size.x, (stamp.position.y - page.min.y) / page.size.y, stamp.lossyScale.x / page.size.y);
-        };
-        Vector3 stampBefore = onPage();
+        Vector3 stampBefore = StampOnPage();
         Home();
 
         Screen.height = 1100;
@@ -161,7 +163,7 @@ public class SaveLoadTests
         float line = now.min.x + now.size.x / 8, y = now.center.y;
         Assert.True(White(Game.Pixel((int)line - 15, (int)y)));
         Assert.True(Red(Game.Pixel((int)line + 15, (int)y)));
-        Vector3 stampNow = onPage();
+        Vector3 stampNow = StampOnPage();
         Assert.True((stampBefore - stampNow).magnitude < 0.005f, stampBefore + " " + stampNow);
 
         Home();
@@ -251,7 +253,8 @@ public class SaveLoadTests
         Assert.Equal("", Game.Errors);
     }
 
-    // iOS's share (PopupManager's on that platform) of a zoomed drawing: saved at zoom 1, the zoom kept, the picture shared
+    // iOS's share (PopupManager's on that platform) of a zoomed drawing: saved at zoom 1, the zoom kept, the picture shared;
+    // its stamp reopens as the picture shows it, also on a smaller canvas
     [Fact]
     public void ShareOnIOSSavesAZoomedDrawingAtZoomOneAndSharesItsPicture()
     {
@@ -260,6 +263,9 @@ public class SaveLoadTests
         Driver.Frames(5);
         Driver.Pinch(360, 800, 100, 200);
         Driver.Tap(100, boxY);
+        Driver.Frames(2);
+        Driver.Press("DrawerMain", "SelectTool", "Stamp");
+        Driver.Tap(500, 1000);
         Driver.Frames(2);
         Vector3 zoom = ZoomContainer.Instance.transform.localScale;
         Assert.True(zoom.x > 1.5f);
@@ -273,6 +279,17 @@ public class SaveLoadTests
         Assert.Equal(zoom, ZoomContainer.Instance.transform.localScale);
         Assert.Contains("STREAM=android.net.Uri { uri=file://" + Path.Combine(Game.DataFolder, name + "_share.png"), Game.Log);
         Assert.Contains("TEXT=" + SettingsLocale.ShareMessage + SettingsTheme.AppHttpUrl + " }, android.intent.extra.TITLE=Share", Game.Log);
+
+        Home();
+        Driver.Press("Coloring", "loadKleurplaatFromImage", "SavedDrawings/0");
+        Driver.Wait(1);
+        Assert.Equal(Rgb(total.GetPixels32()), Rgb(Host.Screenshot().GetPixels32().Skip(Screen.width * canvasMinY).ToArray()));
+        Vector3 stamp = StampOnPage();
+        Home();
+        Screen.height = 1100;
+        Driver.Press("Coloring", "loadKleurplaatFromImage", "SavedDrawings/0");
+        Driver.Wait(1);
+        Assert.True((stamp - StampOnPage()).magnitude < 0.005f, stamp + " " + StampOnPage());
         Assert.Equal("", Game.Errors);
     }
 }
