@@ -120,13 +120,13 @@ public class AdvertisingManager : Singleton<AdvertisingManager> {
 
 	void initBanners() {
 		bool isInitSuccess = false;
-		if (SettingsTheme.UseSuperAwesome) {
+		if (SettingsTheme.UseSuperAwesome && SettingsTheme.ShowBanner) {
 			initSuperAwesomeBanner();
 			isInitSuccess = true;
 		}
-		// isInitSuccess is always true when SuperAwesome is chosen, so AdMob starts here only when
-		// it isn't; otherwise AdMob arrives later through the banner's failure callback or the
-		// timed swap.
+		// isInitSuccess is always true when the SuperAwesome banner is chosen, so AdMob starts here
+		// only when it isn't; otherwise AdMob arrives later through the banner's failure callback or
+		// the timed swap.
 		if (!isInitSuccess) {
 			InitAdmobBanner();
 		}
@@ -206,7 +206,8 @@ public class AdvertisingManager : Singleton<AdvertisingManager> {
 				.TagForChildDirectedTreatment(true)
 				.Build();
 			admobBanner.LoadAd(request);
-		} else if(!SettingsTheme.ShowBanner){
+		} else if(!SettingsTheme.ShowBanner && !boolGuiSetForNoAds){
+			boolGuiSetForNoAds = true;
 			setGuiForNoAds();
 		}
 	}

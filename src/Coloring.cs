@@ -216,6 +216,10 @@ public class Coloring : Singleton<Coloring>
         int offsetLeft = (int)placement.y;
         int offsetBottom = (int)placement.z;
 
+        if (kleurplaatRenderer.sprite != null)
+        {
+            Destroy(kleurplaatRenderer.sprite.texture);
+        }
         Destroy(kleurplaatRenderer.sprite);
         kleurplaatRenderer.sprite = Sprite.Create(kleurplaatTexture, new Rect(0.0f, 0.0f, kleurplaatTexture.width, kleurplaatTexture.height), Vector2.zero, 1f / scaleFactor);
         kleurplaatRenderer.transform.localPosition = new Vector3(offsetLeft - ZoomContainer.Instance.transform.localPosition.x, offsetBottom - ZoomContainer.Instance.transform.localPosition.y, 0);
@@ -265,7 +269,7 @@ public class Coloring : Singleton<Coloring>
         int rightOffset = Screen.width - 1;
         int len = readingColors.Length;
         for (int i = 0; i < len; i++) {
-            boolReadingColor[i] = readingColors[i].b < 0.9f;
+            boolReadingColor[i] = readingColors[i].b < 0.9f * 255;
         }
         for (int i = 0; i < Screen.width; i++) {
             boolReadingColor[i] = true;

@@ -89,6 +89,7 @@ public class InitColoringpageIndex : MonoBehaviour
 
 	//Boolean variable indicating if the saved drawings thumbs are loaded
 	bool savedDrawingsLoaded = false;
+	bool savedDrawingsLoading = false;
 	public bool SavedDrawingsLoaded{get{return savedDrawingsLoaded;}}
 
 	/// <summary>
@@ -275,7 +276,8 @@ public class InitColoringpageIndex : MonoBehaviour
 
 	//Initialiseert de persoonlijke opgeslagen tekeningen, als die nog niet geladen zijn
 	public void LoadSavedThumbsAfter(){
-		if (SavedDrawingsLoaded == false) {
+		if (SavedDrawingsLoaded == false && !savedDrawingsLoading) {
+			savedDrawingsLoading = true;
 			StartCoroutine (LoadSavedThumbs ());
 		}
 	}

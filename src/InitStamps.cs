@@ -71,7 +71,7 @@ public class InitStamps : MonoBehaviour
                     stampObj.transform.parent = StampsPanel.transform;
                     stampObj.SetActive(true);
                     stampObj.GetComponent<RectTransform>().localScale = stampScale;
-                    loadedStamps.Add(baseSprite.name, true);
+                    loadedStamps[baseSprite.name] = true;
                 }
             }
         }

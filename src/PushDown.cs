@@ -40,11 +40,15 @@ public class PushDown : MonoBehaviour
     }
 
     /// <summary>
-    /// Stops the lowered pencil's Animator two seconds after its down transition starts.
+    /// Stops the lowered pencil's Animator two seconds after its down transition starts, unless the
+    /// pencil has been raised again meanwhile.
     /// </summary>
     private IEnumerator disableAnimation(Animator anim)
     {
         yield return new WaitForSeconds(2);
-        anim.gameObject.GetComponent<Animator>().enabled = false;
+        if (!anim.GetBool("up"))
+        {
+            anim.gameObject.GetComponent<Animator>().enabled = false;
+        }
     }
 }

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 public class SetExampleLineTexture : MonoBehaviour
 {
 
-    private Color prevColor;
+    private Color prevColor = Color.white;
 
     // Use this for initialization
     void Start()

@@ -345,6 +345,7 @@ public class SettingsLocale : MonoBehaviour
 
 	private void LoadOtherAppTitles()
 	{
+		OtherAppTitles.Clear();
 		switch (Application.systemLanguage )
 		{
 			case SystemLanguage.Dutch:
@@ -541,7 +542,7 @@ public class SettingsLocale : MonoBehaviour
 			if (firstPart != string.Empty)
 				firstPart += " ";
 			
-			return firstPart + " " + lastPartOffPromoText;
+			return firstPart + lastPartOffPromoText;
 		}
 	}
 }

@@ -47,7 +47,10 @@ public class SpriteSwap : MonoBehaviour {
     {
         // Passes true, so a focus change during the wait also reverts the button.
         SetActive(true);
-        yield return noOfFrames;
+        for (int i = 0; i < noOfFrames; i++)
+        {
+            yield return null;
+        }
         SetInActive();
     }
 }

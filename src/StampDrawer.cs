@@ -98,7 +98,7 @@ public class StampDrawer : MonoBehaviour, IDrawer {
 
     public void DrawEnd() {
         if (currentStamp.transform.position.y < Singleton<CanvasBackground>.Instance.CanvasMinY) {
-            currentStamp.SetActive(false);
+            Destroy(currentStamp);
         }
         else {
             DrawerMain.instance.addToUndoStack(new UndoStackObject(currentStamp, UndoAction.create));
@@ -117,6 +117,7 @@ public class StampDrawer : MonoBehaviour, IDrawer {
 
         GameObject stampMother = GameObject.Find(stamp.spriteName);
         if (stampMother == null) {
+            Destroy(go);
             return;
         }
 

@@ -113,4 +113,24 @@ public class AdsTests
         HomeFromAPage();
         Assert.Empty(Host.SdkLog.Where(l => l.Contains("interstitial")));
     }
+
+    // banners off in the theme: no banner plays, the layout drops back once, and a later no-ads purchase keeps it there
+    [Fact]
+    public void BannersOffInTheThemeShowNoBannerAndNoAdsLeavesTheLayout()
+    {
+        Game.Theme("showBanner", false);
+        Game.Start();
+        Assert.Empty(Host.SdkLog.Where(l => l.Contains("banner")));
+        Assert.Equal(-90, Bottom("IndexPage"));
+        Driver.Press("Coloring", "loadKleurplaatFromImage", "ColoringPages/0");
+        Driver.Frames(3);
+        RectTransform functionBar = Driver.Find("FunctionBar").GetComponent<RectTransform>();
+        float bottom = functionBar.offsetMin.y;
+        Driver.Press("WindowManager", "CanvasToIndex");
+        Host.PaidProducts.Add("noads");
+        Driver.Press("IapStore", "IndexNoAdsClicked");
+        Assert.True(Singleton<IapStore>.Instance.NoAdsBought);
+        Assert.Equal(bottom, functionBar.offsetMin.y);
+        Assert.Equal(-90, Bottom("IndexPage"));
+    }
 }

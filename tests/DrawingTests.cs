@@ -90,6 +90,14 @@ public class DrawingTests
         Assert.Equal("button_on", Driver.Find("FunctionBar/Fill").GetComponent<Image>().sprite.name);
         Assert.Equal("button_off", Driver.Find("FunctionBar/Line").GetComponent<Image>().sprite.name);
         Assert.True(DrawerMain.instance.BoolCanvasClear);
+
+        // the next page's texture replaces this one's, which is freed
+        Driver.Press("WindowManager", "CanvasToIndex");
+        Driver.Wait(3);
+        Driver.Press("Coloring", "loadKleurplaatFromImage", "ColoringPages/1");
+        Driver.Frames(5);
+        Assert.True(page.texture == null);
+        Assert.False(coloring.GetComponent<SpriteRenderer>().sprite.texture == null);
     }
 
     [Fact]

@@ -36,7 +36,7 @@ public class LanguageTests
             Assert.Equal(Driver.Find("PriceText").GetComponent<Text>().text, Driver.Find("PricePromoText").GetComponent<Text>().text);
         }
         // an app without a title of its own
-        Assert.Equal("Our free  coloring game.", Driver.Find("SpecificAppText").GetComponent<Text>().text);
+        Assert.Equal("Our free coloring game.", Driver.Find("SpecificAppText").GetComponent<Text>().text);
         Assert.Equal("", Game.Errors);
     }
 }

@@ -122,7 +122,7 @@ public class PagesTests
         {
             Driver.Press("Coloring", "ShowMysteryCanvas");
             Assert.Equal("button_on", button.sprite.name);
-            Driver.Frames(3);
+            Driver.Frames(4);
             Assert.Equal("button_off", button.sprite.name);
             names.Add(Coloring.Instance.Name);
         }
