@@ -112,12 +112,8 @@ public class AdsTests
         Assert.False(Driver.Find("UI/Background").activeSelf);
         HomeFromAPage();
         Assert.Empty(Host.SdkLog.Where(l => l.Contains("interstitial")));
-    }
 
-    // banners off in the theme: no banner plays, the layout drops back once, and a later no-ads purchase keeps it there
-    [Fact]
-    public void BannersOffInTheThemeShowNoBannerAndNoAdsLeavesTheLayout()
-    {
+        // banners off in the theme: no banner plays, the layout drops back once, and a later no-ads purchase keeps it there
         Game.Theme("showBanner", false);
         Game.Start();
         Assert.Empty(Host.SdkLog.Where(l => l.Contains("banner")));
