@@ -510,7 +510,7 @@ public class AdvertisingManager : Singleton<AdvertisingManager> {
 		// At 1080x1920 and 480 dpi the diagonal is about 4.59 inches. The base is 50, times 1.15
 		// gives 57.5, times 480/160 gives 172.5 pixels, and divided by 1920 times 1000 that is
 		// about 89.8, returned as 90.
-		float screenSizeInInches = Mathf.Sqrt (Mathf.Pow (((float)Screen.width / (float)Screen.dpi), 2) +  Mathf.Pow (((float)Screen.height / (float)Screen.dpi), 2));                  // get screensize in inches
+		float screenSizeInInches = Mathf.Sqrt (Mathf.Pow ((Screen.width / Screen.dpi), 2) +  Mathf.Pow ((Screen.height / Screen.dpi), 2));                  // get screensize in inches
 		// determine the size of a 320x50 banner in inches at that screensize
 		float bannerHeightInInches = 90;                                           // assume banner is 90 on most smartphones
 		// A diagonal of exactly 6 keeps the base of 90 and also skips the iPhone increase below,

@@ -251,7 +251,7 @@ public class Coloring : Singleton<Coloring>
     // the page's scale and its offset (left, bottom) on a canvas of the size given
     public static Vector3 PagePlacement(float canvasWidth, float canvasHeight, Texture2D kleurplaatTexture)
     {
-        float scaleFactor = Mathf.Min(canvasHeight / (float)kleurplaatTexture.height, canvasWidth / (float)kleurplaatTexture.width) * 0.9f;
+        float scaleFactor = Mathf.Min(canvasHeight / kleurplaatTexture.height, canvasWidth / kleurplaatTexture.width) * 0.9f;
         float prospectedPixelsHeight = kleurplaatTexture.height * scaleFactor;
         scaleFactor /= (prospectedPixelsHeight / Mathf.FloorToInt(prospectedPixelsHeight));
 

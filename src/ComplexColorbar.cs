@@ -157,7 +157,7 @@ public class ComplexColorbar : Singleton<ComplexColorbar>
         }
         if (!exist)
         {
-            GameObject historyPencil = (GameObject)Instantiate(motherHistoryPencil);
+            GameObject historyPencil = Instantiate(motherHistoryPencil);
             historyPencil.SetActive(true);
             // This name is what ResetColorBar and the lookup above use to find history pencils.
             historyPencil.name = "CustomColor";

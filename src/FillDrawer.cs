@@ -140,7 +140,7 @@ public class FillDrawer : Singleton<FillDrawer>, IDrawer
     {
         if (fillObjects.Count < 1)
         {
-            fillObjects.Add(Instantiate(fillObjectPrefab) as GameObject);
+            fillObjects.Add(Instantiate(fillObjectPrefab));
             fillObjects[fillObjects.Count - 1].name = "fillObject_" + fillObjectCounter;
             fillObjects[fillObjects.Count - 1].tag = "FillObject";
         }
@@ -258,7 +258,7 @@ public class FillDrawer : Singleton<FillDrawer>, IDrawer
                     {
                         downMarker = boolProcessMarker;
                         trackDown = false;
-                        bottom = Mathf.Max(Mathf.FloorToInt((float)(currentPixel / canvasWidth)), bottom);
+                        bottom = Mathf.Max(Mathf.FloorToInt(currentPixel / canvasWidth), bottom);
                     }
 
                     if (!trackDown && boolProcessColor[boolProcessMarker])
@@ -281,7 +281,7 @@ public class FillDrawer : Singleton<FillDrawer>, IDrawer
                     {
                         upMarker = boolProcessMarker;
                         trackUp = false;
-                        top = Mathf.Min(Mathf.FloorToInt((float)(currentPixel / canvasWidth)), top);
+                        top = Mathf.Min(Mathf.FloorToInt(currentPixel / canvasWidth), top);
                     }
 
                     if (!trackUp && boolProcessColor[boolProcessMarker])
@@ -353,7 +353,7 @@ public class FillDrawer : Singleton<FillDrawer>, IDrawer
         objectWidth = right - left;
 
 		Vector3 center = new Vector3 (
-							Mathf.Round(left + (int)(objectWidth / 2)) + 0.4f, 
+							Mathf.Round(left + objectWidth / 2) + 0.4f, 
 							Mathf.Round(canvasMinY + top + objectHeight / 2) + 0.3f,
 							0);
 
@@ -400,7 +400,7 @@ public class FillDrawer : Singleton<FillDrawer>, IDrawer
         DrawerMain.instance.addToUndoStack(new UndoStackObject(fillObjects[fillObjects.Count - 1], UndoAction.createfillobject));      
         fillObjectCounter++;
 
-        fillObjects.Add(Instantiate(fillObjectPrefab) as GameObject);
+        fillObjects.Add(Instantiate(fillObjectPrefab));
         fillObjects[fillObjects.Count - 1].name = "fillObject_" + fillObjectCounter;
         fillObjects[fillObjects.Count - 1].tag = "FillObject";
 

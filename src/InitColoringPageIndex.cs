@@ -194,7 +194,7 @@ public class InitColoringpageIndex : MonoBehaviour
 
         foreach (Sprite ColoringSprite in listColoringPageResources)
         {
-            ColoringThumbNails[ColoringSprite.name] = Instantiate(ClearColoringpagePrefab) as GameObject;
+            ColoringThumbNails[ColoringSprite.name] = Instantiate(ClearColoringpagePrefab);
 			if (!isColoringPageStillBlocked (ColoringSprite.name)) {
 				ColoringThumbNails [ColoringSprite.name].transform.GetChild (imageIndex).gameObject.GetComponent<Image> ().sprite = ColoringSprite;
 				ColoringThumbNails [ColoringSprite.name].GetComponent<ColoringPageThumbnail> ().ColoringPageName = ColoringSprite.name;
@@ -314,7 +314,7 @@ public class InitColoringpageIndex : MonoBehaviour
 		currentTexture = Singleton<SaveLoad>.Instance.GetTextureFromDisk(naam+"_total.png");
 		currentSprite = Sprite.Create(currentTexture, new Rect(0, 0, currentTexture.width, currentTexture.height), new Vector2(0.5f, 0.5f));
 		//Maak een nieuwe knop in de savedgallery aan
-		SavedDrawingThumbnails[naam] = Instantiate(SavedDrawingPrefab) as GameObject;
+		SavedDrawingThumbnails[naam] = Instantiate(SavedDrawingPrefab);
 
 		//Geef de naam van de tekening, gelijk aan die in het doek, aan de thumbnail
 		if (SettingsTheme.IsSimpleTheme) {		
@@ -337,9 +337,9 @@ public class InitColoringpageIndex : MonoBehaviour
 
 		if (SettingsTheme.IsSimpleTheme) {	
 			SavedDrawingThumbnails[naam].GetComponent<LayoutElement>().minWidth = 350;	
-			SavedDrawingThumbnails[naam].GetComponent<LayoutElement>().minHeight = (((float)currentSprite.texture.height / (float)currentSprite.texture.width) * 350);	
+			SavedDrawingThumbnails[naam].GetComponent<LayoutElement>().minHeight = (((float)currentSprite.texture.height / currentSprite.texture.width) * 350);	
 		} else {
-			SavedDrawingThumbnails[naam].GetComponent<LayoutElement>().minWidth = (((float)currentSprite.texture.width / (float)currentSprite.texture.height) * savedPageThumbHeight);	
+			SavedDrawingThumbnails[naam].GetComponent<LayoutElement>().minWidth = (((float)currentSprite.texture.width / currentSprite.texture.height) * savedPageThumbHeight);	
 		}
 		//Als er geen gedeelde tekening is, haalt dan de share button er vanaf
 		if(!UnifiedIO.File.Exists(naam+"_share.png")){

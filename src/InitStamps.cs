@@ -62,7 +62,7 @@ public class InitStamps : MonoBehaviour
                 // returns alongside sprites.
                 if (stamp.GetType() == typeof(Sprite) && stamp.name == Stamporder.sortedStamps[i])
                 {
-                    GameObject stampObj = (GameObject)Instantiate(StampButtonTemplate);
+                    GameObject stampObj = Instantiate(StampButtonTemplate);
                     stampObj.name = stamp.name;
                     Sprite baseSprite = stamp as Sprite;
                     stampObj.GetComponent<Image>().sprite = baseSprite;
@@ -80,7 +80,7 @@ public class InitStamps : MonoBehaviour
 
             if (stamp.GetType() == typeof(Sprite) && !loadedStamps.ContainsKey(stamp.name))
             {
-                GameObject stampObj = (GameObject)Instantiate(StampButtonTemplate);
+                GameObject stampObj = Instantiate(StampButtonTemplate);
                 stampObj.name = stamp.name;
                 Sprite baseSprite = stamp as Sprite;
                 stampObj.GetComponent<Image>().sprite = baseSprite;

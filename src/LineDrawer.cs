@@ -27,7 +27,7 @@ public class LineDrawer : MonoBehaviour, IDrawer {
     private int maxOptimizationAngle;
 
     private int maxNumberOffPointsPerLine = 300;
-    private float lineThickness = 0.02f * (float) UnityEngine.Screen.height;
+    private float lineThickness = 0.02f * UnityEngine.Screen.height;
     [SerializeField]
     private int noOfPointsForSplineCalculation = 3;
 
@@ -205,7 +205,7 @@ public class LineDrawer : MonoBehaviour, IDrawer {
     }
 
     private void SetThickness() {
-        lineThickness = Mathf.Round((float) (lineThicknessPromilOffScreenHeight / 1000f) * Singleton<CanvasBackground>.Instance.CanvasHeight * lineThicknessRelativePercentage / 100f);
+        lineThickness = Mathf.Round(lineThicknessPromilOffScreenHeight / 1000f * Singleton<CanvasBackground>.Instance.CanvasHeight * lineThicknessRelativePercentage / 100f);
 
         if (lineCounter > -1) {
             SetPropertiesOffCurrentLine(false);

@@ -34,7 +34,7 @@ public class StampDrawer : MonoBehaviour, IDrawer {
     }
 
     public void InitObject() {
-        GameObject go = Instantiate(StampPrefab) as GameObject;
+        GameObject go = Instantiate(StampPrefab);
 
         go.GetComponent<SpriteRenderer>().sprite = stampMother.GetComponent<Image>().sprite;
         go.GetComponent<SpriteRenderer>().sortingLayerName = SortingLayer;
@@ -113,7 +113,7 @@ public class StampDrawer : MonoBehaviour, IDrawer {
     } 
 
     public void DrawFromObject(StampSaveObject stamp) {
-        GameObject go = Instantiate(StampPrefab) as GameObject;
+        GameObject go = Instantiate(StampPrefab);
 
         GameObject stampMother = GameObject.Find(stamp.spriteName);
         if (stampMother == null) {
