@@ -90,18 +90,18 @@ public class PopupManager : MonoBehaviour
 
         PopupScreen[] AllScreens = (PopupScreen[])FindObjectsOfType(typeof(PopupScreen));
 
-        foreach (PopupScreen Screen in AllScreens)
+        foreach (PopupScreen popupScreen in AllScreens)
         {
-            AllPopupScreens.Add(Screen.Type, Screen);
+            AllPopupScreens.Add(popupScreen.Type, popupScreen);
         }
 
         PromoPopupScreen[] AllScreensPromo = (PromoPopupScreen[])FindObjectsOfType(typeof(PromoPopupScreen));
 
-        foreach (PromoPopupScreen Screen in AllScreensPromo)
+        foreach (PromoPopupScreen promoScreen in AllScreensPromo)
         {
-            if (!Screen.DontAsk)
+            if (!promoScreen.DontAsk)
             {
-                AllPromoScreens.Add(Screen.Type, Screen);
+                AllPromoScreens.Add(promoScreen.Type, promoScreen);
             }
         }
 
@@ -284,25 +284,25 @@ public class PopupManager : MonoBehaviour
             return;
         }
 
-        string Mom = string.Empty;
+        string momentPopups = string.Empty;
 
         switch (moment)
         {
             case (PromoMoment.AppStart):
-                Mom = SettingsIni.iniSettings.popup_at_start;
+                momentPopups = SettingsIni.iniSettings.popup_at_start;
                 break;
             case (PromoMoment.AppClose):
-                Mom = SettingsIni.iniSettings.popup_at_app_close;
+                momentPopups = SettingsIni.iniSettings.popup_at_app_close;
                 appExitByBackButtonTried = true;
                 break;
             case (PromoMoment.BackToCanvas):
-                Mom = SettingsIni.iniSettings.popup_at_back_to_index;
+                momentPopups = SettingsIni.iniSettings.popup_at_back_to_index;
                 break;
             case (PromoMoment.InterstitialClose):
-                Mom = SettingsIni.iniSettings.popup_at_interstitial_close;
+                momentPopups = SettingsIni.iniSettings.popup_at_interstitial_close;
                 break;
             case (PromoMoment.BackFromOpenedAd):
-                Mom = SettingsIni.iniSettings.popup_at_back_from_opened_ad;
+                momentPopups = SettingsIni.iniSettings.popup_at_back_from_opened_ad;
                 AdClicked = false;
                 break;
             default:
@@ -311,20 +311,20 @@ public class PopupManager : MonoBehaviour
 
         if (AdClicked)
         {
-            Mom = SettingsIni.iniSettings.popup_at_back_from_opened_ad;
+            momentPopups = SettingsIni.iniSettings.popup_at_back_from_opened_ad;
             AdClicked = false;
         }
 
-        if (Mom == null)
+        if (momentPopups == null)
         {
             return;
         }
 
-        PopupType Pop = PopupType.none;
+        PopupType popup = PopupType.none;
 
         try
         {
-            string[] array = Mom.Split(new Char[] { ',' });
+            string[] array = momentPopups.Split(new Char[] { ',' });
 
             if (array.Length > 1)
             {
@@ -334,9 +334,9 @@ public class PopupManager : MonoBehaviour
                 for (int t = 0; t < array.Length; t++)
                 {
                     rnd = UnityEngine.Random.Range(0, array.Length);
-                    string tempGO = array[t];
+                    string tempName = array[t];
                     array[t] = array[rnd];
-                    array[rnd] = tempGO;
+                    array[rnd] = tempName;
                 }
             }
 
@@ -346,15 +346,15 @@ public class PopupManager : MonoBehaviour
 
                 string temp = type.Trim();
 
-                Pop = (PopupType)Enum.Parse(typeof(PopupType), temp);
+                popup = (PopupType)Enum.Parse(typeof(PopupType), temp);
 
-                if (AllPromoScreens.ContainsKey(Pop))
+                if (AllPromoScreens.ContainsKey(popup))
                 {
                     break;
                 }
             }
 
-            if (!AllPromoScreens.ContainsKey(Pop) || AllPromoScreens[Pop].DontAsk)
+            if (!AllPromoScreens.ContainsKey(popup) || AllPromoScreens[popup].DontAsk)
             {
                 return;
             }
@@ -372,14 +372,14 @@ public class PopupManager : MonoBehaviour
             { 
                 if ((startNumber > SettingsIni.iniSettings.start_delay && (startNumber - SettingsIni.iniSettings.start_delay - 1) % SettingsIni.iniSettings.start_freq == 0) || moment != PromoMoment.AppStart)
                 {
-                    OpenPopup(Pop);
+                    OpenPopup(popup);
 
-                    if (Pop == PopupType.EbookPromo)
+                    if (popup == PopupType.EbookPromo)
                     {
                         Tracking.instance.logEbookEvent("Opened Ebook Promo on: " + moment.ToString());
                     }
 
-                    Tracking.instance.logPromoPopupEvent("Open popup: " + Pop + " - at moment: " + moment);
+                    Tracking.instance.logPromoPopupEvent("Open popup: " + popup + " - at moment: " + moment);
                 }
             }
         }
@@ -401,9 +401,9 @@ public class PopupManager : MonoBehaviour
             for (int t = 0; t < array.Length; t++)
             {
                 rnd = UnityEngine.Random.Range(0, array.Length);
-                string tempGO = array[t];
+                string tempName = array[t];
                 array[t] = array[rnd];
-                array[rnd] = tempGO;
+                array[rnd] = tempName;
             }
         }
 
