@@ -113,13 +113,12 @@ public class StampDrawer : MonoBehaviour, IDrawer {
     } 
 
     public void DrawFromObject(StampSaveObject stamp) {
-        GameObject go = Instantiate(StampPrefab);
-
         GameObject stampMother = GameObject.Find(stamp.spriteName);
         if (stampMother == null) {
-            Destroy(go);
             return;
         }
+
+        GameObject go = Instantiate(StampPrefab);
 
         go.GetComponent<SpriteRenderer>().sprite = stampMother.GetComponent<Image>().sprite;
         go.GetComponent<SpriteRenderer>().sortingLayerName = SortingLayer;
